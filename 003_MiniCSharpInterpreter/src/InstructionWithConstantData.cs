@@ -1,0 +1,124 @@
+using System;
+
+namespace MiniCSharpInterpreter
+{
+    /// <summary>
+    /// Represents a load instruction with a constant data as operand. 
+    /// </summary>
+    [Serializable]
+    class InstructionWithConstantData : Instruction
+    {
+        #region Fields
+
+        ObjectData data;
+
+        #endregion
+
+        #region Constructors
+
+        public InstructionWithConstantData(ValueTypeObjectData b)
+            : base(InstructionCode.LoadConstant)
+        {
+            data = b;
+        }
+
+        public InstructionWithConstantData(byte b)
+            : base(InstructionCode.LoadConstant)
+        {
+            data = new Int8ObjectData(b);
+        }
+
+        public InstructionWithConstantData(short b)
+            : base(InstructionCode.LoadConstant)
+        {
+            data = new Int16ObjectData(b);
+        }
+
+        public InstructionWithConstantData(int b)
+            : base(InstructionCode.LoadConstant)
+        {
+            data = new Int32ObjectData(b);
+        }
+
+        public InstructionWithConstantData(long b)
+            : base(InstructionCode.LoadConstant)
+        {
+            data = new Int64ObjectData(b);
+        }
+
+        public InstructionWithConstantData(float b)
+            : base(InstructionCode.LoadConstant)
+        {
+            data = new Float32ObjectData(b);
+        }
+
+        public InstructionWithConstantData(double b)
+            : base(InstructionCode.LoadConstant)
+        {
+            data = new Float64ObjectData(b);
+        }
+
+        public InstructionWithConstantData(decimal b)
+            : base(InstructionCode.LoadConstant)
+        {
+            data = new DecimalObjectData(b);
+        }
+
+        /// <summary>
+        /// A string operand produces LoadString instead of LoadConstant. The stored
+        /// StringObjectData is only the raw text that gets wrapped when the instruction runs.
+        /// </summary>
+        public InstructionWithConstantData(string b)
+            : base(InstructionCode.LoadString)
+        {
+            data = new StringObjectData(b);
+        }
+
+        /// <summary>
+        /// The parameterless constructor produces LoadNull, which pushes the shared
+        /// NullObjectData.NullObject instance.
+        /// </summary>
+        public InstructionWithConstantData()
+            : base(InstructionCode.LoadNull)
+        {
+            data = NullObjectData.NullObject;
+        }
+        #endregion
+
+        public override void Interpret(InterpretationEnvironment env)
+        {
+            switch (InstructionCode)
+            {
+                // String literals are interned per environment, so every load of the same text
+                // pushes the same string object. The first load creates it with the text in field
+                // 0 and records it for later loads.
+                case InstructionCode.LoadString:
+                    string name = ((StringObjectData)data).Value;
+                    if (env.StringObjects.ContainsKey(name))
+                        env.PushEvalStack((ObjectData)env.StringObjects[name]);
+                    else
+                    {
+                        ClassObjectData s = new ClassObjectData("string");
+                        s.Fields[0] = data;
+                        env.StringObjects.Add(name, s);
+                        env.PushEvalStack(s);
+                    }
+                    env.InstructionPointer++;
+                    break;
+
+                // Constants and null push the same stored instance on every execution, with no
+                // copy made.
+                default:
+                    env.PushEvalStack(data);
+                    env.InstructionPointer++;
+                    break;
+            }
+        }
+
+        public override string ToString()
+        {
+            return base.ToString() + " " + this.data.ToString();
+        }
+
+    }
+}

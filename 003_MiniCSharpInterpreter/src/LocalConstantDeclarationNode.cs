@@ -1,0 +1,53 @@
+using System;
+
+namespace MiniCSharpInterpreter
+{
+    class LocalConstantDeclarationNode : LocalDeclarationNode
+    {
+        public LocalConstantDeclarationNode(string name, TypeReferenceNode t, VariableInitializerNode val)
+            : base(name, val, DeclarationType.LocalConstant)
+        {
+            Type = t;
+        }
+
+        public override void AnalyzeExecutableCode(
+            FunctionMemberNode containingMember, SymbolTable containingDeclarationSpace, 
+            IterationStatementNode iterationStatement, BreakableStatementNode breakableStatement)
+        {
+            // A constant always has its initializer, so it is counted as assigned from the start.
+            everAssigned = true;
+
+            base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace, iterationStatement, breakableStatement);
+
+            if (erroneous)
+                return;
+
+            ConversionType convType = Conversions.CanImplicitlyConvert(valueExpression, Type.TypeDeclaration);
+
+            if (convType == ConversionType.None)
+            {
+                AddError(CompilerErrorCode.CannotImplicitlyConvert, valueExpression.Type.Name, Type.Name);
+                return;
+            }
+
+            // A null constant is rejected when the conversion is a reference conversion.
+            if (convType == ConversionType.Reference && (valueExpression.ConstantValue is NullLiteralNode))
+            {
+                AddError(CompilerErrorCode.CannotBeConstant, this);
+                return;
+            }
+
+            if (valueExpression.ConstantValue == null)
+            {
+                AddError(CompilerErrorCode.CannotBeConstant, this);
+            }
+        }
+
+        /// <summary>
+        /// No code is emitted, since uses of a constant take the constant's value directly.
+        /// </summary>
+        public override void GenerateInstructions(InstructionSequence instructions)
+        {
+        }
+    }
+}

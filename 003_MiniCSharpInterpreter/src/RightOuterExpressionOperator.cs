@@ -1,0 +1,11 @@
+namespace MiniCSharpInterpreter
+{
+    /// <summary>
+    /// Names the is and as operators on the right of an expression.
+    /// </summary>
+    internal enum RightOuterExpressionOperator
+    {
+        Is,
+        As
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace MiniCSharpInterpreter
+{
+    /// <summary>
+    /// A function member that occupies a slot in its type's virtual member table.
+    /// </summary>
+    [Serializable]
+    class VirtualFunctionMemberNode : FunctionMemberNode
+    {
+        private int virtualFunctionMemberTableIndex;
+
+        public VirtualFunctionMemberNode(string name, TypeReferenceNode type, DeclarationType declarationType)
+            : base(name, type, declarationType) { }
+
+        /// <summary>
+        /// Slot in the virtual member table used to find the override at call time.
+        /// </summary>
+        public int VirtualMemberTableIndex
+        {
+            get { return virtualFunctionMemberTableIndex; }
+            set { virtualFunctionMemberTableIndex = value; }
+        }
+    }
+}
