@@ -68,7 +68,7 @@ namespace MiniCSharpInterpreter
 				// The found member is inserted into the local table, so later lookups of the same
 				// name in this scope resolve to it directly.
 				if (containingDeclarationSpace != null)
-					containingDeclarationSpace.Insert((ISymbolTableItem)declaration);
+					containingDeclarationSpace.Insert((INamedDeclaration)declaration);
 
 				TypeMemberDeclarationNode memberDec = (TypeMemberDeclarationNode)declaration;
 				// An instance member used from an instance constructor, method or accessor gets an
@@ -102,7 +102,7 @@ namespace MiniCSharpInterpreter
 			}
 
 			// not found
-			this.AddError(CompilerErrorCode.UndeclaredIdentifier, name,
+			this.AddError(CompilerErrorCode.TheNameDoesNotExistInTheClass, name,
 				containingMember.TypeDeclaration.Name);
 		}
 

@@ -26,7 +26,7 @@ namespace MiniCSharpInterpreter
 		private SymbolTable parent;
 		private List<SymbolTable> childTables;
 
-		public bool Insert(ISymbolTableItem symbol)
+		public bool Insert(INamedDeclaration symbol)
 		{
 			// A duplicate name in the same scope returns false and the first symbol is kept; names
 			// in parent scopes are not checked.
@@ -41,11 +41,11 @@ namespace MiniCSharpInterpreter
 			}
 		}
 
-		public ISymbolTableItem GetSymbol(string name)
+		public INamedDeclaration GetSymbol(string name)
 		{
 			// Hashtable returns null for a missing key, so a miss falls back to the parent scope
 			// and ends with null at the root.
-			ISymbolTableItem symbol = (ISymbolTableItem)hashTable[name];
+			INamedDeclaration symbol = (INamedDeclaration)hashTable[name];
 			if (symbol != null)
 			{
 				return symbol;
@@ -74,7 +74,7 @@ namespace MiniCSharpInterpreter
 		/// <summary>
 		/// Breadth first for one level: direct children are searched before any deeper scope.
 		/// </summary>
-		public ISymbolTableItem GetSymbolFromChildScopes(string name)
+		public INamedDeclaration GetSymbolFromChildScopes(string name)
 		{
 			//First search locally.
 			foreach (SymbolTable table in childTables)
@@ -82,13 +82,13 @@ namespace MiniCSharpInterpreter
 				object local = table.hashTable[name];
 				if (local != null)
 				{
-					return (ISymbolTableItem)local;
+					return (INamedDeclaration)local;
 				}
 			}
 			//Then search inside the tables defined there.
 			foreach (SymbolTable table in childTables)
 			{
-				ISymbolTableItem symbol = table.GetSymbolFromChildScopes(name);
+				INamedDeclaration symbol = table.GetSymbolFromChildScopes(name);
 				if (symbol != null)
 				{
 					return symbol;
