@@ -150,7 +150,7 @@ namespace MiniCSharpConsoleInterpet
                 // Reached only when no case above continued, so every unrecognised option is
                 // reported here.
                 valid = false;
-                interpret.ErrorList.Add(CompilerErrorCode.E123_InvalidParameter, par);
+                interpret.ErrorList.Add(CompilerErrorCode.UnrecognizedOption, par);
             }
             
             return valid;
@@ -186,6 +186,11 @@ namespace MiniCSharpConsoleInterpet
                     // A leading split character is dropped: ":x" gives { "x" }.
                     return new string[] { par.Substring(1) };
                 }
+            }
+            // If there is no split character, return whole string
+            else if (i == par.Length)
+            {
+                return new string [] { par };
             }
             // If split character is last character in string
             else if (i == par.Length-1) 
@@ -227,7 +232,7 @@ namespace MiniCSharpConsoleInterpet
                     {
                         // Only the second and later occurrences are reported; the first copy is
                         // still opened.
-                        interpret.ErrorList.Add(CompilerErrorCode.E122_InputFileAlreadyProcessed, name);
+                        interpret.ErrorList.Add(CompilerErrorCode.SourceFileAlreadySpecified, name);
                         fileValid = false;
                         break;
                     }
@@ -242,12 +247,12 @@ namespace MiniCSharpConsoleInterpet
                         if (name.StartsWith("/"))
                         {
                             // If it looks like parameter, report E119.
-                            interpret.ErrorList.Add(CompilerErrorCode.E119_InvalidParameter, name);
+                            interpret.ErrorList.Add(CompilerErrorCode.AllParametersMustBeSpecifiedBeforeSourceFiles, name);
                         }
                         else
                         {
                             // If it is not parameter report E120 
-                            interpret.ErrorList.Add(CompilerErrorCode.E120_InputFileNotFound, name);
+                            interpret.ErrorList.Add(CompilerErrorCode.SourceFileCannotBeFound, name);
                         }
                         fileValid = false;
                     }
@@ -266,7 +271,7 @@ namespace MiniCSharpConsoleInterpet
                         {
                             // Only IOException is turned into E121; other exceptions from opening
                             // the file are not caught here.
-                            interpret.ErrorList.Add(CompilerErrorCode.E121_InvalidInputFile, name);
+                            interpret.ErrorList.Add(CompilerErrorCode.SourceFileCannotBeOpened, name);
                             fileValid = false;
                         }
                     }

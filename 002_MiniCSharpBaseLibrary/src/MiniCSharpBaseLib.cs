@@ -272,7 +272,7 @@ namespace MiniCSharpBaseLibrary
                 {
                     // Placeholder indexes beyond the argument count and unbalanced braces both end
                     // up here.
-                    throw new InterpretationException(InterpretationExceptionCode.FormatStringMalformed);
+                    throw new InterpretationException(InterpretationExceptionCode.InvalidFormatString);
                 }                    
             }
 
@@ -725,7 +725,7 @@ namespace MiniCSharpBaseLibrary
             if (!env.DerivesFrom(((ReferenceTypeObjectData)value).TypeDeclarationName,
                 thiz.ElementTypeDeclarationName))
             {
-                throw new InterpretationException(InterpretationExceptionCode.InvalidImplicitCast);
+                throw new InterpretationException(InterpretationExceptionCode.ArrayTypeMismatch);
             }
 
             // Unbox it, if necessary.
@@ -976,12 +976,12 @@ namespace MiniCSharpBaseLibrary
             }
             catch (System.ArgumentOutOfRangeException tE2)
             {
-                throw new InterpretationException(InterpretationExceptionCode.CustomInstruction,
+                throw new InterpretationException(InterpretationExceptionCode.InvalidArgument,
                     "DateTime.DateTime(int,int,int,int,int,int,int)", tE2.Message);
             }
             catch (System.ArgumentException tE1)
             {
-                throw new InterpretationException(InterpretationExceptionCode.CustomInstruction,
+                throw new InterpretationException(InterpretationExceptionCode.InvalidArgument,
                     "DateTime.DateTime(int,int,int,int,int,int,int)", tE1.Message);
             }
 

@@ -16,7 +16,7 @@ namespace MiniCSharpInterpreter
 			// Arguments that are not accessors are ignored.
 			if (firstAccessor != null)
 			{
-				if (firstAccessor.AccessorType == AccessorDeclarationType.Get)
+				if (firstAccessor.AccessorType == PropertyAccessorType.Get)
 				{
 					getAccessor = firstAccessor;
 				}
@@ -27,7 +27,7 @@ namespace MiniCSharpInterpreter
 			}
 			if (secondAccessor != null)
 			{
-				if (secondAccessor.AccessorType == AccessorDeclarationType.Get)
+				if (secondAccessor.AccessorType == PropertyAccessorType.Get)
 				{
 					getAccessor = secondAccessor;
 				}

@@ -123,9 +123,9 @@ namespace MiniCSharpInterpreter
 
                 // Each size expression must convert implicitly to int.
                 ConversionType conversion = Conversions.CanImplicitlyConvert(expression, expectedType);
-                if (conversion == ConversionType.NotSupported)
+                if (conversion == ConversionType.NotPossible)
                 {
-                    AddError(expression.Position, CompilerErrorCode.InvalidType, expression.Type, expectedType);
+                    AddError(expression.Position, CompilerErrorCode.CannotImplicitlyConvertTypes, expression.Type, expectedType);
                     continue;
                 }
                 // With an initializer, each size has to be a constant reached by an identity,
@@ -139,13 +139,13 @@ namespace MiniCSharpInterpreter
                         conversion != ConversionType.ConstantExpression)
                     {
                         AddError(expression.Position,
-                            CompilerErrorCode.ArraySizeNeedsConversionToInteger,
+                            CompilerErrorCode.AConstantValueIsExpected,
                             this);
                     }
                     else if (expression.ConstantValue == null)
                     {
                         AddError(expression.Position,
-                            CompilerErrorCode.ArraySizeNeedsConversionToInteger,
+                            CompilerErrorCode.AConstantValueIsExpected,
                             this);
                     }
                 }
@@ -226,9 +226,9 @@ namespace MiniCSharpInterpreter
                         expressionNode.AnalyzeExecutableCode(containingMember, containingDeclarationSpace);
                         if (expressionNode.Erroneous) erroneous = true;
                         if (!expressionNode.Erroneous &&
-                            Conversions.CanImplicitlyConvert(expressionNode, elementType) == ConversionType.NotSupported)
+                            Conversions.CanImplicitlyConvert(expressionNode, elementType) == ConversionType.NotPossible)
                         {
-                            AddError(node.Position, CompilerErrorCode.InvalidType, expressionNode.Type, elementType);
+                            AddError(node.Position, CompilerErrorCode.CannotImplicitlyConvertTypes, expressionNode.Type, elementType);
                         }
                     }
                 }

@@ -41,7 +41,7 @@ namespace MiniCSharpInterpreter
                     base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace);
                     // An empty index list skips the rank check, so it is not reported as a
                     // mismatch here.
-                    if (indexes.Count > 0 && arrayType.Rank != indexes.Count) AddError(CompilerErrorCode.ExpectedNIndexes, arrayType.Rank);
+                    if (indexes.Count > 0 && arrayType.Rank != indexes.Count) AddError(CompilerErrorCode.WrongNumberOfIndices, arrayType.Rank);
                     Classification = ExpressionClassification.ElementAccess;
                 }
                 else if (expression.Type.TypeDeclaration.Name == "string")
@@ -50,10 +50,10 @@ namespace MiniCSharpInterpreter
                     base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace);
                     // Strings take exactly one index; their result is classified as Value, so it
                     // cannot be assigned to.
-                    if (indexes.Count != 1) AddError(CompilerErrorCode.ExpectedNIndexes, 1); ;
+                    if (indexes.Count != 1) AddError(CompilerErrorCode.WrongNumberOfIndices, 1); ;
                     Classification = ExpressionClassification.Value;
                 }
-                else { AddError(CompilerErrorCode.ElementAccessNotAllowedOnX, expression.Type); base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace); }
+                else { AddError(CompilerErrorCode.CannotApplyIndexing, expression.Type); base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace); }
             }
 			// Indexes are analyzed even when the indexed expression is erroneous, so their errors
 			// are still reported.
@@ -62,8 +62,8 @@ namespace MiniCSharpInterpreter
             {
                 index.AnalyzeExecutableCode(containingMember, containingDeclarationSpace);
                 if (index.Erroneous) erroneous = true;
-                else if (Conversions.CanImplicitlyConvert(index, integerIntType.TypeDeclaration) == ImplicitConversion.None)
-                    AddError(index.Position, CompilerErrorCode.CannotImplicitlyConvertXToY, index.Type, integerIntType);
+                else if (Conversions.CanImplicitlyConvert(index, integerIntType.TypeDeclaration) == ConversionType.NotPossible)
+                    AddError(index.Position, CompilerErrorCode.CannotImplicitlyConvertTypes, index.Type, integerIntType);
             }
 
         }

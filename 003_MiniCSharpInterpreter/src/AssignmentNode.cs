@@ -109,7 +109,7 @@ namespace MiniCSharpInterpreter
                     // No null check here, so a PropertyAccess left operand is expected to resolve
                     // to a PropertyDeclarationNode.
                     if (propertyDeclaration.SetAccessor == null)
-                        AddError(CompilerErrorCode.PropertyOrIndexerCannotBeAssignedToItIsReadOnly, propertyDeclaration);
+                        AddError(CompilerErrorCode.PropertyCannotBeAssignedTo, propertyDeclaration);
                     break;
 
                 case ExpressionClassification.ElementAccess:
@@ -124,7 +124,7 @@ namespace MiniCSharpInterpreter
 
                 if (applicableOperators == null || applicableOperators.Count == 0)
                 {
-                    AddError(CompilerErrorCode.BinaryOperatorNotApplicable, ExpressionNode.OperatorToString(assignmentOperator), right.Type.Name, left.Type.Name);
+                    AddError(CompilerErrorCode.BinaryOperatorCannotBeApplied, ExpressionNode.OperatorToString(assignmentOperator), right.Type.Name, left.Type.Name);
                     return;
                 }
 
@@ -137,14 +137,14 @@ namespace MiniCSharpInterpreter
                 // with byte b, b += 1 passes: int+int gives int, int converts explicitly to byte,
                 // and the constant 1 converts implicitly.
                 ConversionType c = Conversions.CanImplicitlyConvert(compoundOperator.ReturnType.TypeDeclaration, left.Type.TypeDeclaration);
-                if (c == ConversionType.None)
+                if (c == ConversionType.NotPossible)
                 {
                     c = Conversions.CanExplicitlyConvert(compoundOperator.ReturnType.TypeDeclaration, (TypeDeclarationNode)left.Type.TypeDeclaration);
-                    if (c == ConversionType.None)
-                        AddError(CompilerErrorCode.CannotImplicityConvertTypeExplicitConversionExists, compoundOperator.ReturnType.Name, left.Type.Name);
-                    else if (Operator != AssignmentOperator.ShiftLeft && Operator != AssignmentOperator.ShiftRight && Conversions.CanImplicitlyConvert(right, left.Type.TypeDeclaration) == ConversionType.None)
+                    if (c == ConversionType.NotPossible)
+                        AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, compoundOperator.ReturnType.Name, left.Type.Name);
+                    else if (Operator != AssignmentOperator.ShiftLeft && Operator != AssignmentOperator.ShiftRight && Conversions.CanImplicitlyConvert(right, left.Type.TypeDeclaration) == ConversionType.NotPossible)
                     {
-                        AddError(CompilerErrorCode.CannotImplicitlyConvert, right.Type.Name, left.Type.Name);
+                        AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, right.Type.Name, left.Type.Name);
                     }
                 }
             }
@@ -152,9 +152,9 @@ namespace MiniCSharpInterpreter
             {
                 typeDeclaration = right.Type.TypeDeclaration;
 
-                if (Conversions.CanImplicitlyConvert(right, left.Type.TypeDeclaration) == ConversionType.None)
+                if (Conversions.CanImplicitlyConvert(right, left.Type.TypeDeclaration) == ConversionType.NotPossible)
                 {
-                    AddError(CompilerErrorCode.CannotImplicitlyConvert, typeDeclaration.Name, left.Type.Name);
+                    AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, typeDeclaration.Name, left.Type.Name);
                 }
             }
 

@@ -190,7 +190,7 @@ namespace MiniCSharpInterpreter
 
             if (list_of_operators == null || list_of_operators.Count == 0)
             {
-                AddError(CompilerErrorCode.NoBinaryOperatorOverloadFound,
+                AddError(CompilerErrorCode.BinaryOperatorCannotBeApplied,
                 ExpressionNode.OperatorToString(expressionOperator),
                 left.Type.Name, right.Type.Name);
                 return;

@@ -51,9 +51,9 @@ namespace MiniCSharpInterpreter
             // can be folded.
             ConversionType cot = Conversions.CanExplicitlyConvert(expression,
                 type.TypeDeclaration);
-            if (cot == ConversionType.None)
+            if (cot == ConversionType.NotPossible)
             {
-                AddError(CompilerErrorCode.NoExplicitCastPossible, expression.Type.Name,
+                AddError(CompilerErrorCode.CannotExplicitlyConvertTypes, expression.Type.Name,
                     type.Name);
                 return;
             }
@@ -68,7 +68,7 @@ namespace MiniCSharpInterpreter
                     case ConversionType.Numeric:
                     case ConversionType.Enumeration:
                         // A constant that does not fit the target type throws OverflowException
-                        // during compile-time conversion. It is reported as ConstantValueTooLarge,
+                        // during compile-time conversion. It is reported as ConstantValueCannotBeConverted,
                         // and the cast then keeps no constant value.
                         try
                         {
@@ -80,7 +80,7 @@ namespace MiniCSharpInterpreter
                         catch (OverflowException)
                         {
                             AddError(Expression.Position,
-                                CompilerErrorCode.ConstantValueTooLarge,
+                                CompilerErrorCode.ConstantValueCannotBeConverted,
                                 Expression.ConstantValue, Type.TypeDeclaration);
                         }
                         break;

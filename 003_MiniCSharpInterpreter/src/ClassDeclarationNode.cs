@@ -81,7 +81,7 @@ namespace MiniCSharpInterpreter
 				case DeclarationType.Property:
 					if (memberNames[member.Name] != null)
 					{
-						AddError(member.Position, CompilerErrorCode.MemberNameReserved, this, member.Name);
+						AddError(member.Position, CompilerErrorCode.TheTypeAlreadyContainsSameDefinition, this, member.Name);
 						return false;
 					}
 
@@ -97,7 +97,7 @@ namespace MiniCSharpInterpreter
 							break;
 						if (constructor.HasSameSignatureAs(methodBase))
 						{
-							AddError(constructor.Position, CompilerErrorCode.DuplicateMemberDeclaration, this, member.Name);
+							AddError(constructor.Position, CompilerErrorCode.TypeAlreadyConstainsAMemberWithSameSignature, this, member.Name);
 							return false;
 						}
 					}
@@ -111,7 +111,7 @@ namespace MiniCSharpInterpreter
 					{
 						if (memberNames[member.Name] != null)
 						{
-							AddError(member.Position, CompilerErrorCode.MemberNameReserved, this, member.Name);
+							AddError(member.Position, CompilerErrorCode.TheTypeAlreadyContainsSameDefinition, this, member.Name);
 							return false;
 
 						}
@@ -126,7 +126,7 @@ namespace MiniCSharpInterpreter
 						{
 							if (method != methodBase && method.HasSameSignatureAs(methodBase))
 							{
-								AddError(method.Position, CompilerErrorCode.DuplicateMemberDeclaration, this, member.Name);
+								AddError(method.Position, CompilerErrorCode.TypeAlreadyConstainsAMemberWithSameSignature, this, member.Name);
 								return false;
 							}
 						}
@@ -216,30 +216,30 @@ namespace MiniCSharpInterpreter
 				// Cycles are rejected before anything else walks the base chain.
 				if (DerivesFrom(this))
 				{
-					AddError(CompilerErrorCode.CircularBaseType, this, BaseType.TypeDeclaration);
+					AddError(CompilerErrorCode.CircularBaseClassDefinitionBetweenClasses, this, BaseType.TypeDeclaration);
 					return;
 				}
 
 				if (BaseType.TypeDeclaration.IsValueType)
 				{
-					AddError(CompilerErrorCode.BaseCantBeStruct, this, BaseType.TypeDeclaration);
+					AddError(CompilerErrorCode.CannotInheritFromValueType, this, BaseType.TypeDeclaration);
 					return;
 				}
 				else if (BaseType.TypeDeclaration.IsArray)
 				{
-					AddError(CompilerErrorCode.BaseCantBeArray, this, BaseType.TypeDeclaration);
+					AddError(CompilerErrorCode.CannotInheritFromArray, this, BaseType.TypeDeclaration);
 					return;
 				}
 				else
 					switch (BaseType.Name)
 					{
 						case "void":
-							AddError(CompilerErrorCode.CantDeriveFromVoid, this, BaseType.TypeDeclaration);
+							AddError(CompilerErrorCode.KeywordVoidCannotBeUsedInThisContext, this, BaseType.TypeDeclaration);
 							return;
 						case "Array":
 						case "string":
 						case "Enum":
-							AddError(CompilerErrorCode.BaseCantBeSpecial, this, BaseType.TypeDeclaration);
+							AddError(CompilerErrorCode.CannotInheritFromSpecialClass, this, BaseType.TypeDeclaration);
 							return;
 					}
 			}
@@ -283,7 +283,7 @@ namespace MiniCSharpInterpreter
 				}
 				if (method.OtherModifiers.Contains(TypeMemberModifier.Abstract) && Modifier != ClassModifier.Abstract)
 				{
-					AddError(CompilerErrorCode.AbstractMethodInNonabstractClass, method, this);
+					AddError(CompilerErrorCode.MemberIsAbstractButItsClassNot, method, this);
 				}
 				else if (method.OtherModifiers.Contains(TypeMemberModifier.Abstract) || method.OtherModifiers.Contains(TypeMemberModifier.Virtual))
 				{
@@ -311,7 +311,7 @@ namespace MiniCSharpInterpreter
 				}
 				if (property.OtherModifiers.Contains(TypeMemberModifier.Abstract) && Modifier != ClassModifier.Abstract)
 				{
-					AddError(CompilerErrorCode.AbstractMethodInNonabstractClass, property, this);
+					AddError(CompilerErrorCode.MemberIsAbstractButItsClassNot, property, this);
 				}
 				else if (property.OtherModifiers.Contains(TypeMemberModifier.Abstract) || property.OtherModifiers.Contains(TypeMemberModifier.Virtual))
 				{
@@ -333,13 +333,12 @@ namespace MiniCSharpInterpreter
 				}
 			}
 
-			// Classes with no instance constructor get an empty parameterless one, private when
-			// the class is static and public otherwise.
+			// Classes with no instance constructor get an empty public parameterless one.
 			if (GetInstanceConstructorsCount() == 0 && IsReferenceType)
 			{
 				ConstructorDeclaratorNode constructorDeclarator    = new ConstructorDeclaratorNode(Name, new ListNode(), null);
 				ConstructorDeclarationNode constructorDeclaration  = new ConstructorDeclarationNode(constructorDeclarator, new BlockStatementNode(new ListNode()));
-				TypeMemberModifier typeMemberModifier              = Modifier == ClassModifier.Static ? TypeMemberModifier.Private : TypeMemberModifier.Public;
+				TypeMemberModifier typeMemberModifier              = TypeMemberModifier.Public;
 				constructorDeclaration.SetModifiers(typeMemberModifier);
 				Constructors.Add(constructorDeclaration);
 				MemberDeclarations.Add(constructorDeclaration);
@@ -365,7 +364,7 @@ namespace MiniCSharpInterpreter
 				if (Modifier != ClassModifier.Abstract)
 					foreach (ClassMemberDeclarationNode member in vft)
 						if (member.OtherModifiers.Contains(TypeMemberModifier.Abstract))
-							AddError(CompilerErrorCode.NonabstractClassWithAbstractMember, this, member);
+							AddError(CompilerErrorCode.TypeDoesNotImplementInheritedAbstractMember, this, member);
 				foreach (ClassMemberDeclarationNode member in MemberDeclarations)
 				{
 					// A member reusing an accessible base name without override is reported, as an
@@ -374,9 +373,9 @@ namespace MiniCSharpInterpreter
 					if (hiddenMember != null)
 					{
 						if (hiddenMember.OtherModifiers.Contains(TypeMemberModifier.Abstract))
-							AddError(member.Position, CompilerErrorCode.AbstractMemberDeclaration, member, hiddenMember);
+							AddError(member.Position, CompilerErrorCode.MemberHidesInheritedAbstractMember, member, hiddenMember);
 						else
-							AddError(member.Position, CompilerErrorCode.HidesInheritedMemberWithoutNew, member, hiddenMember);
+							AddError(member.Position, CompilerErrorCode.ClassMemberHidesInheritedMember, member, hiddenMember);
 					}
 				}
 
@@ -483,25 +482,25 @@ namespace MiniCSharpInterpreter
 			bool success = true;
 			if (overrideBase == null)
 			{
-				AddError(method.Position, CompilerErrorCode.NoSuitableMethodFoundToOverride, method);
+				AddError(method.Position, CompilerErrorCode.NoSuitableMemberFoundToOverride, method);
 				return false;
 			}
 
 			if (!overrideBase.OtherModifiers.Contains(TypeMemberModifier.Abstract) && !overrideBase.OtherModifiers.Contains(TypeMemberModifier.Virtual) && !overrideBase.OtherModifiers.Contains(TypeMemberModifier.Override))
 			{
-				AddError(method.Position, CompilerErrorCode.CantOverrideNonvirtualMethod, method, overrideBase);
+				AddError(method.Position, CompilerErrorCode.OverrideBaseMemberIsNotAbstractVirtualOrOverride, method, overrideBase);
 				success = false;
 			}
 
 			if (overrideBase.Type.TypeDeclaration != method.Type.TypeDeclaration)
 			{
-				AddError(method.Position, CompilerErrorCode.CantChangeReturnTypeWhileOverriding, method, overrideBase);
+				AddError(method.Position, CompilerErrorCode.CannotChangeReturnTypeWhenOverriding, method, overrideBase);
 				success = false;
 			}
 
 			if (overrideBase.ProtectionModifier != method.ProtectionModifier)
 			{
-				AddError(method.Position, CompilerErrorCode.CantChangeAccessModifiersWhenOverriding, method, overrideBase.ProtectionModifier.ToString().ToLower(), overrideBase);
+				AddError(method.Position, CompilerErrorCode.CannotChangeAccessModifierWhenOverriding, method, overrideBase.ProtectionModifier.ToString().ToLower(), overrideBase);
 				success = false;
 			}
 
@@ -513,39 +512,39 @@ namespace MiniCSharpInterpreter
 			bool success = true;
 			if (overrideBase == null)
 			{
-				AddError(property.Position, CompilerErrorCode.NoSuitableMethodFoundToOverride, property);
+				AddError(property.Position, CompilerErrorCode.NoSuitableMemberFoundToOverride, property);
 				return false;
 			}
 
 			if (!overrideBase.OtherModifiers.Contains(TypeMemberModifier.Abstract) && !overrideBase.OtherModifiers.Contains(TypeMemberModifier.Virtual) && !overrideBase.OtherModifiers.Contains(TypeMemberModifier.Override))
 			{
-				AddError(property.Position, CompilerErrorCode.CantOverrideNonvirtualMethod, property, overrideBase);
+				AddError(property.Position, CompilerErrorCode.OverrideBaseMemberIsNotAbstractVirtualOrOverride, property, overrideBase);
 				success = false;
 			}
 
 
 			if (overrideBase.Type.TypeDeclaration != property.Type.TypeDeclaration)
 			{
-				AddError(property.Position, CompilerErrorCode.CantChangeReturnTypeWhileOverriding, property, overrideBase);
+				AddError(property.Position, CompilerErrorCode.CannotChangeReturnTypeWhenOverriding, property, overrideBase);
 				success = false;
 			}
 
 			if (overrideBase.ProtectionModifier != property.ProtectionModifier)
 			{
-				AddError(property.Position, CompilerErrorCode.CantChangeAccessModifiersWhenOverriding, property, overrideBase.ProtectionModifier.ToString().ToLower(), overrideBase);
+				AddError(property.Position, CompilerErrorCode.CannotChangeAccessModifierWhenOverriding, property, overrideBase.ProtectionModifier.ToString().ToLower(), overrideBase);
 				success = false;
 			}
 
 			// An override may not add an accessor that the base property lacks.
 			if (overrideBase.GetAccessor == null && property.GetAccessor != null)
 			{
-				AddError(property.Position, CompilerErrorCode.AccessormodifierCantOverridespecification, property, overrideBase);
+				AddError(property.Position, CompilerErrorCode.CannotOverrideBecauseBasePropertyDoesNotHaveGetAccessor, property, overrideBase);
 				success = false;
 			}
 
 			if (overrideBase.SetAccessor == null && property.SetAccessor != null)
 			{
-				AddError(property.Position, CompilerErrorCode.NoSetAccessorToOverride, property, overrideBase);
+				AddError(property.Position, CompilerErrorCode.CannotOverrideBecauseBasePropertyDoesNotHaveSetAccessor, property, overrideBase);
 				success = false;
 			}
 

@@ -52,7 +52,7 @@ namespace MiniCSharpInterpreter
 							// conflicting protection modifiers.
 							if (modifier == protectionModifier)
 							{
-								AddError(CompilerErrorCode.MemberModifierSpecifiedMultipleTimes,
+								AddError(CompilerErrorCode.DupliciteModifier,
 									modifier.ToString().ToLower());
 							}
 							else
@@ -70,7 +70,7 @@ namespace MiniCSharpInterpreter
 						}
 						else
 						{
-							AddError(CompilerErrorCode.MemberModifierSpecifiedMultipleTimes,
+							AddError(CompilerErrorCode.DupliciteModifier,
 								modifier.ToString().ToLower());
 						}
 						break;

@@ -134,9 +134,7 @@ namespace MiniCSharpInterpreter
             Add(CompilerErrorCode.NoSuitableMemberFoundToOverride, "'{0}': no suitable member found to override");
             Add(CompilerErrorCode.OverrideBaseMemberIsNotAbstractVirtualOrOverride, "'{0}': cannot override inherited member '{1}' because it is not marked virtual, abstract, or override");
             Add(CompilerErrorCode.CannotChangeAccessModifierWhenOverriding, "'{0}': cannot change access modifier when overriding '{1}' inherited member '{2}'");
-            // Only {0} and {2} are used; the caller must still supply at least three arguments,
-            // because String.Format throws when an index has no argument.
-            Add(CompilerErrorCode.CannotChangeReturnTypeWhenOverriding, "'{0}': cannot change return type when overriding inherited member '{2}'");
+            Add(CompilerErrorCode.CannotChangeReturnTypeWhenOverriding, "'{0}': cannot change return type when overriding inherited member '{1}'");
             Add(CompilerErrorCode.CannotOverrideBecauseBasePropertyDoesNotHaveGetAccessor, "'{0}': cannot override because '{1}' does not have get accessor");
             Add(CompilerErrorCode.CannotOverrideBecauseBasePropertyDoesNotHaveSetAccessor, "'{0}': cannot override because '{1}' does not have set accessor");
             Add(CompilerErrorCode.TypeDoesNotImplementInheritedAbstractMember, "'{0}' does not implement inherited abstract member '{1}'");

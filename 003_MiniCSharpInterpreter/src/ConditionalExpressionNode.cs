@@ -107,17 +107,17 @@ namespace MiniCSharpInterpreter {
 		
 			TypeDeclarationNode boolType = MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("bool");
 
-			if (Conversions.CanImplicitlyConvert(booleanExpression, boolType) == ConversionType.Nonexisting) {
-				AddError(CompilerErrorCode.CannotImplicitlyConvert, booleanExpression.Type, boolType);
+			if (Conversions.CanImplicitlyConvert(booleanExpression, boolType) == ConversionType.NotPossible) {
+				AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, booleanExpression.Type, boolType);
 			}
 			// The result takes the true branch's type if the false branch converts to it, else the
 			// false branch's type; the true branch is tried first.
-			if (Conversions.CanImplicitlyConvert(falseExpression, trueExpression.Type.TypeDeclaration) != ConversionType.Nonexisting) {
+			if (Conversions.CanImplicitlyConvert(falseExpression, trueExpression.Type.TypeDeclaration) != ConversionType.NotPossible) {
 				this.type = trueExpression.Type;
-			} else if (Conversions.CanImplicitlyConvert(trueExpression, falseExpression.Type.TypeDeclaration) != ConversionType.Nonexisting) {
+			} else if (Conversions.CanImplicitlyConvert(trueExpression, falseExpression.Type.TypeDeclaration) != ConversionType.NotPossible) {
 				this.type = falseExpression.Type;
 			} else {
-				AddError(CompilerErrorCode.TypesInConditionalExpressionCannotBeImplecitlyConvertedToEachOther, this.trueExpression.Type.Name, this.falseExpression.Type.Name);
+				AddError(CompilerErrorCode.TypeOfConditionalExpressionCannotBeDetermined, this.trueExpression.Type.Name, this.falseExpression.Type.Name);
 			}
 				
 			base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace);

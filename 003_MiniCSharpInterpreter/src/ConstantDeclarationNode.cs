@@ -59,10 +59,10 @@ namespace MiniCSharpInterpreter
                 switch (mod)
 				{
 					case TypeMemberModifier.Static:
-						this.AddError(CompilerErrorCode.ConstantCannotBeStatic, this);
+						this.AddError(CompilerErrorCode.TheConstantCannotBeMarkedStatic, this);
 						break;
 					default:
-						this.AddError(CompilerErrorCode.ModifierNotValidForContext, 
+						this.AddError(CompilerErrorCode.SpecifiedModifierIsNotValidForThisItem, 
                              mod.ToString().ToLower());
 						break;
 				}
@@ -99,8 +99,8 @@ namespace MiniCSharpInterpreter
 				{
 					ConversionType convType = Conversions.CanImplicitlyConvert(valueExpression, Type.TypeDeclaration);
 					
-					if (convType == ConversionType.None)
-						this.AddError(valueExpression.Position, CompilerErrorCode.NoImplicitConversion,
+					if (convType == ConversionType.NotPossible)
+						this.AddError(valueExpression.Position, CompilerErrorCode.CannotImplicitlyConvertTypes,
 							ValueExpression.Type.Name, Type.Name);
 					else if (convType != ConversionType.Identity
 						&& convType != ConversionType.Numeric
@@ -109,11 +109,11 @@ namespace MiniCSharpInterpreter
 						&& convType == ConversionType.Reference
 						&& ValueExpression.ConstantValue is NullLiteralNode)
 					{
-						this.AddError(valueExpression.Position, CompilerErrorCode.ConstNotInitialized, this);
+						this.AddError(valueExpression.Position, CompilerErrorCode.TheExpressionAssignedToConstantMustBeConstant, this);
 					}
 					else if (valueExpression.ConstantValue == null)
 					{
-						this.AddError(valueExpression.Position, CompilerErrorCode.ConstNotInitialized, this);
+						this.AddError(valueExpression.Position, CompilerErrorCode.TheExpressionAssignedToConstantMustBeConstant, this);
 					}
 					else // valid const expression
 						constantValue = Conversions.CompileTimeConversion(valueExpression.ConstantValue,
@@ -130,7 +130,7 @@ namespace MiniCSharpInterpreter
 		{
 			if (evaluatingConstValue)
 			{
-				this.AddError(CompilerErrorCode.CircularReferenceInConstInitializers, this);
+				this.AddError(CompilerErrorCode.TheEvaluationOfTheConstantValueInvolvesCircularDefinition, this);
 				return null;
 			}
 			AnalyzeExecutableCode();

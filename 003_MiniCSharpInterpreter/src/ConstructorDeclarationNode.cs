@@ -68,7 +68,7 @@ namespace MiniCSharpInterpreter
                 fp.AnalyzeDeclaration();
                 if (fp.Erroneous) erroneous = true;
                 else if (!symbolTable.Insert(fp))
-                    AddError(fp.Position, CompilerErrorCode.TheSymbolWasAlreadyDeclared, fp.Name);
+                    AddError(fp.Position, CompilerErrorCode.TheParameterNameIsDuplicate, fp.Name);
             }
 
             // Later checks need a consistent parameter table, so errors so far end analysis.
@@ -87,7 +87,7 @@ namespace MiniCSharpInterpreter
                     case TypeMemberModifier.Static:
                         break;
                     default:
-                        AddError(CompilerErrorCode.TheModifierXCantBeAppliedHere, m.ToString().ToLower());
+                        AddError(CompilerErrorCode.SpecifiedModifierIsNotValidForThisItem, m.ToString().ToLower());
                         break;
                 }
             }
@@ -102,11 +102,11 @@ namespace MiniCSharpInterpreter
             {
                 // Static constructors take no initializer, no parameters and no access modifier.
                 if (ConstructorInitializer != null)
-                    AddError(CompilerErrorCode.StaticConstructorCannotHaveAnInitializer, this);
+                    AddError(CompilerErrorCode.StaticConstructorCannotHaveInitializer, this);
                 if (FormalParameters.Count > 0)
-                    AddError(CompilerErrorCode.StaticConstructorMustNotHaveArguments, this);
+                    AddError(CompilerErrorCode.AStaticConstructorMustBeParameterless, this);
                 if (protectionModifier != TypeMemberModifier.None)
-                    AddError(CompilerErrorCode.AccessModifierCannotBeUsedOnXBecauseItHasNoBody, this);
+                    AddError(CompilerErrorCode.AccessModifiersNotAllowedOnStaticConstructors, this);
             }
         }
 

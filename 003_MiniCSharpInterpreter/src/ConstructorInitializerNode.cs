@@ -54,7 +54,7 @@ namespace MiniCSharpInterpreter
 
             if (list.Count == 0 || list.Count > 1 || ((ConstructorDeclarationNode)list[0]).OtherModifiers.Contains(TypeMemberModifier.Static))
             {
-                AddError(CompilerErrorCode.ClassDoesntContainConstructor, targetType);
+                AddError(CompilerErrorCode.NoOverloadApplicable, targetType);
                 return;
             }
 
@@ -62,7 +62,7 @@ namespace MiniCSharpInterpreter
             // checked.
             if (list[0] == containingMember)
             {
-                AddError(CompilerErrorCode.AnInstanceConstructorCannotCallItself, containingMember);
+                AddError(CompilerErrorCode.ConstructorCannotCallItself, containingMember);
                 return;
             }
 

@@ -98,7 +98,7 @@ namespace MiniCSharpInterpreter
             // A repeated name is reported and rejected, and the member registered first is kept.
             if (memberNames[member.Name] != null)
             {
-                AddError(member.Position, CompilerErrorCode.TypeAllReadyDefined, this, member.Name);
+                AddError(member.Position, CompilerErrorCode.TheTypeAlreadyContainsSameDefinition, this, member.Name);
                 return false;
             }
             memberNames.Add(member.Name, member);

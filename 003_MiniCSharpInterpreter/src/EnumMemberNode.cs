@@ -103,7 +103,7 @@ namespace MiniCSharpInterpreter
                     }
                     catch (OverflowException)
                     {
-                        AddError(CompilerErrorCode.EnumValueTooLargeStartAtInt, this, "int");
+                        AddError(CompilerErrorCode.TheEnumerationValueIsTooLarge, this, "int");
                     }
                 }
 
@@ -125,20 +125,20 @@ namespace MiniCSharpInterpreter
                     ConversionType convType = Conversions.CanImplicitlyConvert(
                         valueExpression, (TypeDeclarationNode)MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("int"));
 
-                    if (convType == ConversionType.None)
+                    if (convType == ConversionType.NotPossible)
                     {
                         AddError(valueExpression.Position, 
-                            CompilerErrorCode.CannotImplicitlyConvert, 
+                            CompilerErrorCode.CannotImplicitlyConvertTypes, 
                             valueExpression.Type, MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("int"));
                     }
                     else if (convType != ConversionType.Identity && convType != ConversionType.Numeric &&
                         convType != ConversionType.Enumeration && convType != ConversionType.ConstantExpression)
                     {
-                        AddError(valueExpression.Position, CompilerErrorCode.EnumValueMustComputeToValueConvertibleToInt, this);
+                        AddError(valueExpression.Position, CompilerErrorCode.TheExpressionAssignedToConstantMustBeConstant, this);
                     }
                     else if (valueExpression.ConstantValue == null)
                     {
-                        AddError(valueExpression.Position, CompilerErrorCode.EnumValueMustComputeToValueConvertibleToInt, this);
+                        AddError(valueExpression.Position, CompilerErrorCode.TheExpressionAssignedToConstantMustBeConstant, this);
                     }
                     else
                     {
@@ -160,7 +160,7 @@ namespace MiniCSharpInterpreter
             // and the caller's value then falls back to 0.
             if (evaluatingConstValue)
             {
-                AddError(CompilerErrorCode.CircularOrForwardReferenceInEnum, this);
+                AddError(CompilerErrorCode.TheEvaluationOfTheConstantValueInvolvesCircularDefinition, this);
                 return null;
             }
 

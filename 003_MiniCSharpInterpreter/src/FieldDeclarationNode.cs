@@ -41,7 +41,7 @@ namespace MiniCSharpInterpreter {
 				case TypeMemberModifier.Virtual:
 				case TypeMemberModifier.Override:
 				case TypeMemberModifier.Abstract:
-					AddError(CompilerErrorCode.OnlyMethodsCanBeVirualOverrideOrAbstract, modifier.ToString().ToLower());
+					AddError(CompilerErrorCode.SpecifiedModifierIsNotValidForThisItem, modifier.ToString().ToLower());
 					break;
 				}
 			}
@@ -74,7 +74,7 @@ namespace MiniCSharpInterpreter {
 				valueExpression.AnalyzeExecutableCode(this, null);
 				ConversionType convert = Conversions.CanImplicitlyConvert(valueExpression, Type.TypeDeclaration);
 				if(!ValueExpression.Erroneous && convert == ConversionType.NotPossible) {
-					AddError(CompilerErrorCode.TypeMismatch, ValueExpression.Type.Name, Type.Name);
+					AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, ValueExpression.Type.Name, Type.Name);
 				}
 				else if(convert == ConversionType.ConstantExpression) {
 					valueExpression = Conversions.CompileTimeConversion(ValueExpression.ConstantValue, type.TypeDeclaration);

@@ -94,21 +94,21 @@ namespace MiniCSharpInterpreter
                     case ExpressionClassification.MethodGroup:
                         NameAccessNode nan = (NameAccessNode)forCondition;
                         this.AddError(forCondition.Position,
-                            CompilerErrorCode.MethodNameNotExpected, nan.Declaration);
+                            CompilerErrorCode.MethodReferencedWithoutParentheses, nan.Declaration);
                         break;
                     case ExpressionClassification.Type:
                         this.AddError(forCondition.Position,
-                            CompilerErrorCode.NameNotExpected,
+                            CompilerErrorCode.NameDenotesSomethingWhereSomethingElseWasExpected,
                             ((SimpleNameExpressionNode)forCondition).Name, "class", "variable");
                         break;
                     default:
                         TypeDeclarationNode boolType = MiniCSharpCompiler.CurrentCompiler
                             .TypeTable.GetType("bool");
                         if (Conversions.CanImplicitlyConvert(forCondition, boolType)
-                            == ConversionType.None)
+                            == ConversionType.NotPossible)
                         {
                             this.AddError(forCondition.Position,
-                                CompilerErrorCode.NoImplicitConversion,
+                                CompilerErrorCode.CannotImplicitlyConvertTypes,
                                 forCondition.Type.TypeDeclaration, boolType);
                         }
                         else

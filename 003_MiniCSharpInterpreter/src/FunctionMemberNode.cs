@@ -96,7 +96,7 @@ namespace MiniCSharpInterpreter
 						&& paramDec.DefiniteAssignmentState != DefiniteAssignmentState.Assigned)
 					{
 						this.AddError(paramDec.Position, 
-							CompilerErrorCode.OutParameterNotAssigned, paramDec);
+							CompilerErrorCode.TheOutParameterMustBeAssignedTo, paramDec);
 					}
 				}
 				else
@@ -108,10 +108,10 @@ namespace MiniCSharpInterpreter
 						{
 							if (localDec.EverAssigned)
 								this.AddError(localDec.Position, 
-									CompilerErrorCode.LocalVariableNeverUsed, localDec);
+									CompilerErrorCode.TheVariableIsAssignedButItsValieIsNeverUsed, localDec);
 							else
 								this.AddError(localDec.Position, 
-									CompilerErrorCode.LocalVariableNeverUsedAndNeverAssigned,
+									CompilerErrorCode.TheVariableIsDeclaredButNeverUsed,
 									localDec);
 						}
 					}

@@ -66,19 +66,19 @@ namespace MiniCSharpInterpreter
 				{
 					case ExpressionClassification.MethodGroup:
 						NameAccessNode methodAccess = (NameAccessNode)condition;
-						AddError(condition.Position, CompilerErrorCode.NoSuchOverloadOfMethod,
+						AddError(condition.Position, CompilerErrorCode.MethodReferencedWithoutParentheses,
 							methodAccess.Declaration);
 						break;
 					case ExpressionClassification.Type:
-						AddError(condition.Position, CompilerErrorCode.InvalidValueAsArgument,
+						AddError(condition.Position, CompilerErrorCode.NameDenotesSomethingWhereSomethingElseWasExpected,
 							((SimpleNameExpressionNode)condition).Name, "class", "variable");
 						break;
 					default:
 						TypeDeclarationNode boolType =
 							MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("bool");
-						if (Conversions.CanImplicitlyConvert(condition, boolType) == ImplicitConversion.None)
+						if (Conversions.CanImplicitlyConvert(condition, boolType) == ConversionType.NotPossible)
 						{
-							AddError(condition.Position, CompilerErrorCode.IncompatibleTypesInAssigment,
+							AddError(condition.Position, CompilerErrorCode.CannotImplicitlyConvertTypes,
 								condition.Type.TypeDeclaration, boolType);
 						}
 						else

@@ -63,7 +63,7 @@ namespace MiniCSharpInterpreter {
             throw new BadlyAssembledException();
           }
           if (!isInstance) {
-            throw new InterpretationException(InterpretationExceptionCode.InvalidCast, ((ReferenceTypeObjectData)obj).TypeDeclaration, TypeDeclaration);
+            throw new InterpretationException(InterpretationExceptionCode.InvalidCastOperation, ((ReferenceTypeObjectData)obj).TypeDeclaration, TypeDeclaration);
           } else {
             env.PushEvalStack(obj);
           }
@@ -103,7 +103,7 @@ namespace MiniCSharpInterpreter {
           // Unboxing requires the exact boxed type, compared by reference identity, not a derived
           // or compatible type.
           if ((object)((BoxedObjectData)obj).TypeDeclaration != (object)TypeDeclaration) {
-            throw new InterpretationException(InterpretationExceptionCode.InvalidCast, ((ReferenceTypeObjectData)obj).TypeDeclaration, TypeDeclaration);
+            throw new InterpretationException(InterpretationExceptionCode.InvalidCastOperation, ((ReferenceTypeObjectData)obj).TypeDeclaration, TypeDeclaration);
           } else {
             obj = ((BoxedObjectData)obj).InnerValue;
             env.PushEvalStack(obj);

@@ -75,7 +75,7 @@ namespace MiniCSharpInterpreter
                 // Zero or several applicable methods are both reported with one error.
                 if (methods.Count == 0 || methods.Count > 1)
                 {
-                    AddError(CompilerErrorCode.AnInvocationExpressionNoneOrMoreThanOneMethodIsApplicable, ((MethodGroupNode)memberAccess.Declaration).Name);
+                    AddError(CompilerErrorCode.NoOverloadApplicable, ((MethodGroupNode)memberAccess.Declaration).Name);
                     return;
                 }
 
@@ -86,12 +86,12 @@ namespace MiniCSharpInterpreter
                 if (selectedMethod.OtherModifiers.Contains(TypeMemberModifier.Static))
                 {
                     if (memberAccess.InstanceOrType.Classification != ExpressionClassification.Type)
-                        AddError(CompilerErrorCode.ACallToAStaticMethodShouldNeverSpecifyATypeContainingThatMethod, selectedMethod);
+                        AddError(CompilerErrorCode.StaticMemberCannotBeAccessedWithInstance, selectedMethod);
                 }
                 else
                 {
                     if (memberAccess.InstanceOrType.Classification == ExpressionClassification.Type)
-                        AddError(CompilerErrorCode.ACallToANonStaticMethodShouldAlwaysSpecifyAnInstanceContainingThatMethod, selectedMethod);
+                        AddError(CompilerErrorCode.AnObjectReferenceIsRequiredForNonstaticMember, selectedMethod);
                 }
 
                 if (selectedMethod.OtherModifiers.Contains(TypeMemberModifier.Virtual) || selectedMethod.OtherModifiers.Contains(TypeMemberModifier.Abstract))
@@ -102,7 +102,7 @@ namespace MiniCSharpInterpreter
                 // cannot be called.
                 if (memberAccess.InstanceOrType is BaseAccessExpressionNode)
                     if (selectedMethod.OtherModifiers.Contains(TypeMemberModifier.Abstract))
-                        AddError(CompilerErrorCode.ACallToBaseToAnAbstractMethodIsNotPossible, selectedMethod);
+                        AddError(CompilerErrorCode.CannotCallAnAbstractBaseMember, selectedMethod);
                     else
                     {
                         virtualCall = false;
@@ -116,7 +116,7 @@ namespace MiniCSharpInterpreter
                 base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace);
             }
             else
-               AddError(CompilerErrorCode.AnInvocationExpressionShouldMatchAnMethod, memberAccess.Declaration, DeclarationTypeToString(memberAccess.Declaration.DeclarationType), "method");
+               AddError(CompilerErrorCode.NameDenotesSomethingWhereSomethingElseWasExpected, memberAccess.Declaration, DeclarationTypeToString(memberAccess.Declaration.DeclarationType), "method");
 
 
             // An out argument counts as assigned after the call, even when the call itself had

@@ -24,22 +24,22 @@ namespace MiniCSharpInterpreter
 
             ConversionType convType = Conversions.CanImplicitlyConvert(valueExpression, Type.TypeDeclaration);
 
-            if (convType == ConversionType.None)
+            if (convType == ConversionType.NotPossible)
             {
-                AddError(CompilerErrorCode.CannotImplicitlyConvert, valueExpression.Type.Name, Type.Name);
+                AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, valueExpression.Type.Name, Type.Name);
                 return;
             }
 
             // A null constant is rejected when the conversion is a reference conversion.
             if (convType == ConversionType.Reference && (valueExpression.ConstantValue is NullLiteralNode))
             {
-                AddError(CompilerErrorCode.CannotBeConstant, this);
+                AddError(CompilerErrorCode.TheExpressionAssignedToConstantMustBeConstant, this);
                 return;
             }
 
             if (valueExpression.ConstantValue == null)
             {
-                AddError(CompilerErrorCode.CannotBeConstant, this);
+                AddError(CompilerErrorCode.TheExpressionAssignedToConstantMustBeConstant, this);
             }
         }
 

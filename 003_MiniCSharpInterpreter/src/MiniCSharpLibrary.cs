@@ -419,7 +419,7 @@ namespace MiniCSharpInterpreter
         /// <summary>
         /// The library is looked for next to the executing assembly. Only the first
         /// MiniCSharpLibrary subclass found is used. Any failure is reported as
-        /// BaseLibraryNotLoaded, not thrown.
+        /// LibraryFileCouldNotBeLoaded, not thrown.
         /// </summary>
         private void LoadLibrary()
         {
@@ -448,7 +448,7 @@ namespace MiniCSharpInterpreter
             }
             catch (Exception)
             {
-                AddError(CompilerErrorCode.BaseLibraryNotLoaded, libraryFile);
+                AddError(CompilerErrorCode.LibraryFileCouldNotBeLoaded, libraryFile);
             }
         }
 
@@ -491,6 +491,45 @@ namespace MiniCSharpInterpreter
         {
             this.Text = text;
             this.Name = name;
+        }
+    }
+
+    /// <summary>
+    /// Base library of predefined types, stored as a serialized TypeDeclarationNode array that is
+    /// read once when first needed.
+    /// </summary>
+    public abstract class MiniCSharpLibrary
+    {
+        private bool opened;
+        private TypeDeclarationNode[] types;
+
+        public abstract Stream GetSerializedContentStream();
+
+        internal TypeDeclarationNode[] Types
+        {
+            get
+            {
+                if (!opened)
+                {
+                    Open();
+                }
+                return types;
+            }
+        }
+
+        public void Open()
+        {
+            if (opened) return;
+
+            Stream theStream = GetSerializedContentStream();
+
+            // The stream must be seekable, since it is rewound before deserializing.
+            theStream.Position = 0;
+            BinaryFormatter formatter = new BinaryFormatter();
+
+            types = (TypeDeclarationNode[]) formatter.Deserialize(theStream);
+
+            opened = true;
         }
     }
 }

@@ -96,7 +96,7 @@ namespace MiniCSharpInterpreter
                     case ExpressionClassification.MethodGroup:
                         // this.declaration is still unset at this point, so the error is given a
                         // null declaration.
-                        AddError(CompilerErrorCode.ExprWithMethodGroupNotAllowed, this.declaration, "method");
+                        AddError(CompilerErrorCode.NameIsSomethingWhichIsNotValidInCurrentContext, this.declaration, "method");
                         return;
 
                     case ExpressionClassification.Type:
@@ -135,7 +135,7 @@ namespace MiniCSharpInterpreter
                                     base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace);
                                     if (!mdecl.OtherModifiers.Contains(TypeMemberModifier.Static))
                                     {
-                                        AddError(CompilerErrorCode.StaticMemberAccessExpected, this.declaration);
+                                        AddError(CompilerErrorCode.AnObjectReferenceIsRequiredForNonstaticMember, this.declaration);
                                     }
                                     break;
 
@@ -145,7 +145,7 @@ namespace MiniCSharpInterpreter
                                     base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace);
                                     if (!mdecl.OtherModifiers.Contains(TypeMemberModifier.Static))
                                     {
-                                        AddError(CompilerErrorCode.StaticMemberAccessExpected, this.declaration);
+                                        AddError(CompilerErrorCode.AnObjectReferenceIsRequiredForNonstaticMember, this.declaration);
                                     }
                                     break;
 
@@ -184,7 +184,7 @@ namespace MiniCSharpInterpreter
                         {
                             // Report which type lacked the member, using the type's name as well
                             // as the member name.
-                            AddError(CompilerErrorCode.ClassMemberNotFound, instance.Name, this.name);
+                            AddError(CompilerErrorCode.TypeDoesNotContainADefitionForName, instance.Name, this.name);
                         }
 
                         return;
@@ -236,7 +236,7 @@ namespace MiniCSharpInterpreter
                                         }
                                         else
                                         {
-                                            AddError(CompilerErrorCode.InstanceMemberAccessExpected, mdecl);
+                                            AddError(CompilerErrorCode.StaticMemberCannotBeAccessedWithInstance, mdecl);
                                         }
                                     }
                                     break;
@@ -254,7 +254,7 @@ namespace MiniCSharpInterpreter
                                         }
                                         else
                                         {
-                                            AddError(CompilerErrorCode.InstanceMemberAccessExpected, mdecl);
+                                            AddError(CompilerErrorCode.StaticMemberCannotBeAccessedWithInstance, mdecl);
                                         }
                                     }
                                     break;
@@ -267,7 +267,7 @@ namespace MiniCSharpInterpreter
                         }
                         else
                         {
-                            AddError(CompilerErrorCode.ClassMemberNotFound,
+                            AddError(CompilerErrorCode.TypeDoesNotContainADefitionForName,
                                 instance.Name, this.name);
                         }
 
@@ -283,7 +283,7 @@ namespace MiniCSharpInterpreter
             {
                 TypeMemberDeclarationNode mdecl = this.declaration as TypeMemberDeclarationNode;
                 if (mdecl != null && mdecl.TypeDeclaration == containingMember.TypeDeclaration && !mdecl.OtherModifiers.Contains(TypeMemberModifier.Static))
-                    AddError(CompilerErrorCode.InstanceMemberAccessNotAllowed, this.declaration);
+                    AddError(CompilerErrorCode.AFieldInitializerCannotReferenceInstanceMember, this.declaration);
             }
 
             // A method group or type cannot be the final result of an expression, so one is
@@ -293,11 +293,11 @@ namespace MiniCSharpInterpreter
                 switch (this.Classification)
                 {
                     case ExpressionClassification.MethodGroup:
-                        AddError(CompilerErrorCode.MethodNameNotValid, this.Name);
+                        AddError(CompilerErrorCode.MethodReferencedWithoutParentheses, this.Name);
                         break;
 
                     case ExpressionClassification.Type:
-                        AddError(CompilerErrorCode.TypeNameNotValid, this.Name, "class", "variable");
+                        AddError(CompilerErrorCode.NameDenotesSomethingWhereSomethingElseWasExpected, this.Name, "class", "variable");
                         break;
 
                     default:
@@ -321,7 +321,7 @@ namespace MiniCSharpInterpreter
                             break;
                         else
                         {
-                            AddError(CompilerErrorCode.PropertyWithNoGetter, prop);
+                            AddError(CompilerErrorCode.PropertyLacksGetAccessor, prop);
                         }
                         break;
 
@@ -330,11 +330,11 @@ namespace MiniCSharpInterpreter
                         // Reading a local that is not yet definitely assigned is an error; the
                         // node's erroneous flag is saved and restored around the call so that this
                         // error alone does not block code generation.
-                        if (localdecl != null && localdecl.DefiniteAssignmentState != DefiniteAssignmentState.Inferred)
+                        if (localdecl != null && localdecl.DefiniteAssignmentState != DefiniteAssignmentState.Assigned)
                         {
                             bool erroneous = this.erroneous;
 
-                            AddError(CompilerErrorCode.VariableNotInitialized, this);
+                            AddError(CompilerErrorCode.UseOfUnassignedLocalVariable, this);
 
                             this.erroneous = erroneous;
                         }

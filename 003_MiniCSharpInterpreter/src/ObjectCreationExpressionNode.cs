@@ -70,7 +70,7 @@ namespace MiniCSharpInterpreter
 			{
 				if (arguments.Count > 0)
 				{
-					this.AddError(CompilerErrorCode.StructureConstructorHasArguments, type);
+					this.AddError(CompilerErrorCode.TheTypeHasNoConstructorsDefined, type);
 					return;
 				}
 			}
@@ -79,7 +79,7 @@ namespace MiniCSharpInterpreter
 				ClassDeclarationNode classType = (ClassDeclarationNode)type.TypeDeclaration;
 				if (classType.Modifier == ClassModifier.Abstract)
 				{
-					this.AddError(CompilerErrorCode.AbstractClassInstance,
+					this.AddError(CompilerErrorCode.CannotCreateInstanceOfAbstractClass,
 						classType.Name);
 				}
 				
@@ -94,7 +94,7 @@ namespace MiniCSharpInterpreter
 					|| ((ConstructorDeclarationNode)selected[0]).OtherModifiers
 					.Contains(TypeMemberModifier.Static))
 				{
-					this.AddError(CompilerErrorCode.NoAccessibleConstructorWithArgsNumber,
+					this.AddError(CompilerErrorCode.NoOverloadApplicable,
 						classType.Name);
 					return;
 				}
@@ -132,7 +132,7 @@ namespace MiniCSharpInterpreter
 					for (int i = 0; i < boundToMethodParametersCount; i++)
 					{
 						arguments[i].GenerateInstructions(instructions);
-						if (arguments[i].Modifier == ParameterModifier.Normal)
+						if (arguments[i].Modifier == ParameterModifier.None)
 							Conversions.GenerateInstructions(arguments[i].Expression,
 								selectedConstructor.FormalParameters[i].Type.TypeDeclaration,
 								instructions);

@@ -129,7 +129,7 @@ namespace MiniCSharpInterpreter
                     // expected to resolve to a PropertyDeclarationNode.
                     if (propertyDeclaration.SetAccessor == null)
                     {
-                        AddError(CompilerErrorCode.CouldNotAccessSet, propertyDeclaration);
+                        AddError(CompilerErrorCode.PropertyCannotBeAssignedTo, propertyDeclaration);
                     }
                     break;
             }
@@ -139,7 +139,7 @@ namespace MiniCSharpInterpreter
             if (applicableOperators == null || applicableOperators.Count == 0)
             {
                 AddError(
-                    CompilerErrorCode.OperatorCannotBeAppliedToOperand,
+                    CompilerErrorCode.UnaryOperatorCannotBeApplied,
                     OperatorToString(expressionOperator), 
                     expression.Type.Name);
                 return;

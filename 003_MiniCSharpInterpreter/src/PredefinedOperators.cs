@@ -99,24 +99,24 @@ namespace MiniCSharpInterpreter
 					                  BitwiseComplement, GenerateInstructionsBitwiseComplement), 
 
 					// ++ 
-					new UnaryOperator(UnaryExpressionOperator.Increment, "byte", "byte"), 
-					new UnaryOperator(UnaryExpressionOperator.Increment, "short", "short"), 
-					new UnaryOperator(UnaryExpressionOperator.Increment, "int", "int"), 
-					new UnaryOperator(UnaryExpressionOperator.Increment, "long", "long"), 
-					new UnaryOperator(UnaryExpressionOperator.Increment, "char", "char"), 
-					new UnaryOperator(UnaryExpressionOperator.Increment, "float", "float"), 
-					new UnaryOperator(UnaryExpressionOperator.Increment, "double", "double"), 
-					new UnaryOperator(UnaryExpressionOperator.Increment, "decimal", "decimal"), 
+					new UnaryOperator(UnaryExpressionOperator.Increment, "byte", "byte", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Increment, "short", "short", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Increment, "int", "int", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Increment, "long", "long", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Increment, "char", "char", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Increment, "float", "float", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Increment, "double", "double", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Increment, "decimal", "decimal", null, null), 
 
 					// --
-					new UnaryOperator(UnaryExpressionOperator.Decrement, "byte", "byte"), 
-					new UnaryOperator(UnaryExpressionOperator.Decrement, "short", "short"), 
-					new UnaryOperator(UnaryExpressionOperator.Decrement, "int", "int"), 
-					new UnaryOperator(UnaryExpressionOperator.Decrement, "long", "long"), 
-					new UnaryOperator(UnaryExpressionOperator.Decrement, "char", "char"), 
-					new UnaryOperator(UnaryExpressionOperator.Decrement, "float", "float"), 
-					new UnaryOperator(UnaryExpressionOperator.Decrement, "double", "double"), 
-					new UnaryOperator(UnaryExpressionOperator.Decrement, "decimal", "decimal")
+					new UnaryOperator(UnaryExpressionOperator.Decrement, "byte", "byte", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Decrement, "short", "short", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Decrement, "int", "int", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Decrement, "long", "long", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Decrement, "char", "char", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Decrement, "float", "float", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Decrement, "double", "double", null, null), 
+					new UnaryOperator(UnaryExpressionOperator.Decrement, "decimal", "decimal", null, null)
 				};
 			}
 		}
@@ -890,9 +890,9 @@ namespace MiniCSharpInterpreter
 					                  BitwiseComplement, GenerateInstructionsBitwiseComplement), 
 
 					// ++ 
-					new UnaryOperator(UnaryExpressionOperator.Increment, enumDeclarationNode.Name, enumDeclarationNode.Name), 
+					new UnaryOperator(UnaryExpressionOperator.Increment, enumDeclarationNode.Name, enumDeclarationNode.Name, null, null), 
 					// --
-					new UnaryOperator(UnaryExpressionOperator.Decrement, enumDeclarationNode.Name, enumDeclarationNode.Name), 
+					new UnaryOperator(UnaryExpressionOperator.Decrement, enumDeclarationNode.Name, enumDeclarationNode.Name, null, null), 
 				}
 			);
 

@@ -156,7 +156,7 @@ namespace MiniCSharpInterpreter
                         PropertyDeclarationNode declaration = ((NameAccessNode)expression).Declaration as PropertyDeclarationNode;
                         if (declaration.SetAccessor == null)
                         {
-                            AddError(CompilerErrorCode.CouldNotAccessSet, declaration);
+                            AddError(CompilerErrorCode.PropertyCannotBeAssignedTo, declaration);
                         }
                         break;
                 }
@@ -170,7 +170,7 @@ namespace MiniCSharpInterpreter
             if (applicableOperators == null || applicableOperators.Count == 0)
             {
                 AddError(
-                    CompilerErrorCode.OperatorCannotBeAppliedToOperand,
+                    CompilerErrorCode.UnaryOperatorCannotBeApplied,
                     OperatorToString(expressionOperator),
                     expression.Type.Name);
                 return;

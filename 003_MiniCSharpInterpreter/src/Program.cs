@@ -65,7 +65,7 @@ namespace MiniCSharpInterpreter
           bool added = symbolTable.Insert(o);
           if (!added)
           {
-            AddError(o.Position, CompilerErrorCode.IdentifierAlreadyDefined, o.Name);
+            AddError(o.Position, CompilerErrorCode.TheParameterNameIsDuplicate, o.Name);
           }
         }
       }
@@ -87,14 +87,14 @@ namespace MiniCSharpInterpreter
 
 
       if ((OtherModifiers.Contains(TypeMemberModifier.ReadOnly))) 
-        AddError(CompilerErrorCode.InvalidMethodModifier, TypeMemberModifier.ReadOnly.ToString().ToLower());
+        AddError(CompilerErrorCode.SpecifiedModifierIsNotValidForThisItem, TypeMemberModifier.ReadOnly.ToString().ToLower());
 
       if (ProtectionModifier == TypeMemberModifier.Private &&
           (OtherModifiers.Contains(TypeMemberModifier.Abstract) ||
            OtherModifiers.Contains(TypeMemberModifier.Virtual) ||
            OtherModifiers.Contains(TypeMemberModifier.Override)))
       {
-        AddError(CompilerErrorCode.PrivateMethodAsVirtualMember, this);
+        AddError(CompilerErrorCode.VirtualOrAbstractMemberCannotBePrivate, this);
       }
 
 
@@ -104,7 +104,7 @@ namespace MiniCSharpInterpreter
           OtherModifiers.Contains(TypeMemberModifier.Virtual) ||
           OtherModifiers.Contains(TypeMemberModifier.Override))
         {
-          AddError(CompilerErrorCode.StaticMethodAsVirtualMember, this);
+          AddError(CompilerErrorCode.AStaticMemberCannotBeMarkedAsOverrideVirtualOrAbstract, this);
         }
       }
       else
@@ -112,12 +112,12 @@ namespace MiniCSharpInterpreter
         if (OtherModifiers.Contains(TypeMemberModifier.Virtual) &&
           OtherModifiers.Contains(TypeMemberModifier.Override))
         {
-          AddError(CompilerErrorCode.VirtualError, this);
+          AddError(CompilerErrorCode.AMemberMarkedAsOverrideCannotBeMarkedAsVirtual, this);
         }
         if (OtherModifiers.Contains(TypeMemberModifier.Abstract) &&
           OtherModifiers.Contains(TypeMemberModifier.Virtual))
         {
-          AddError(CompilerErrorCode.AbstractError, this);
+          AddError(CompilerErrorCode.TheAbstractMemberCannotBeMarkedVirtual, this);
         }
       }
 
@@ -130,7 +130,7 @@ namespace MiniCSharpInterpreter
       {
         if (Body != null)
         {
-          AddError(CompilerErrorCode.MethodWithBody, this);
+          AddError(CompilerErrorCode.MemberCannotDeclareBodyBecauseIsMarkedAbstract, this);
         }
       }
       else
@@ -139,7 +139,7 @@ namespace MiniCSharpInterpreter
         // raised for it.
         if (Body == null && !MiniCSharpCompiler.CurrentCompiler.SpecialMode)
         {
-          AddError(CompilerErrorCode.MethodWithoutBody, this);
+          AddError(CompilerErrorCode.NonabstractMemberMustDeclareBody, this);
         }
       }
     }
@@ -186,7 +186,7 @@ namespace MiniCSharpInterpreter
           Body.EndPointReachable)
         {
           // report error: missing return statement
-          AddError(Body.Position, CompilerErrorCode.MethodWithoutReturn, this);
+          AddError(Body.Position, CompilerErrorCode.NotAllCodePathsReturnAValue, this);
         }
         else
         {

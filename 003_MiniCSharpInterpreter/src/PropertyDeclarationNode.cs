@@ -49,13 +49,13 @@ namespace MiniCSharpInterpreter
             // A property must declare at least one of get and set.
             if (getAccessor == null && setAccessor == null)
             {
-                AddError(CompilerErrorCode.PropertyWithoutAccessors, this);
+                AddError(CompilerErrorCode.PropertyMustHaveAtLeastOneAccessor, this);
             }
 
             // readonly is rejected on properties.
             if (OtherModifiers.Contains(TypeMemberModifier.ReadOnly))
             {
-                AddError(CompilerErrorCode.InvalidTypeMemberModifierCombination,
+                AddError(CompilerErrorCode.SpecifiedModifierIsNotValidForThisItem,
                     TypeMemberModifier.ReadOnly.ToString().ToLower());
             }
 
@@ -65,7 +65,7 @@ namespace MiniCSharpInterpreter
                 OtherModifiers.Contains(TypeMemberModifier.Virtual) ||
                 OtherModifiers.Contains(TypeMemberModifier.Override))
                 {
-                    AddError(CompilerErrorCode.PrivateMemberNotVirtual, this);
+                    AddError(CompilerErrorCode.VirtualOrAbstractMemberCannotBePrivate, this);
                 }
             }
 
@@ -77,7 +77,7 @@ namespace MiniCSharpInterpreter
                 OtherModifiers.Contains(TypeMemberModifier.Virtual) ||
                 OtherModifiers.Contains(TypeMemberModifier.Override))
                 {
-                    AddError(CompilerErrorCode.StaticMemberNotVirtual, this);
+                    AddError(CompilerErrorCode.AStaticMemberCannotBeMarkedAsOverrideVirtualOrAbstract, this);
                 }
             }
             else
@@ -85,13 +85,13 @@ namespace MiniCSharpInterpreter
                 if (OtherModifiers.Contains(TypeMemberModifier.Virtual) &&
                 OtherModifiers.Contains(TypeMemberModifier.Override))
                 {
-                    AddError(CompilerErrorCode.OverrideMemberNotVirtual, this);
+                    AddError(CompilerErrorCode.AMemberMarkedAsOverrideCannotBeMarkedAsVirtual, this);
                 }
 
                 if (OtherModifiers.Contains(TypeMemberModifier.Abstract) &&
                 OtherModifiers.Contains(TypeMemberModifier.Virtual))
                 {
-                    AddError(CompilerErrorCode.AbstractMemberNotVirtual, this);
+                    AddError(CompilerErrorCode.TheAbstractMemberCannotBeMarkedVirtual, this);
                 }
             }
 

@@ -36,11 +36,11 @@ namespace MiniCSharpInterpreter
 						case ExpressionClassification.MethodGroup:
 							NameAccessNode nan = (NameAccessNode)expression;
 							this.AddError(expression.Position,
-								CompilerErrorCode.MethodNameNotExpected, nan.Declaration);
+								CompilerErrorCode.MethodReferencedWithoutParentheses, nan.Declaration);
 							break;
 						case ExpressionClassification.Type:
 							this.AddError(expression.Position,
-								CompilerErrorCode.NameNotExpected,
+								CompilerErrorCode.NameDenotesSomethingWhereSomethingElseWasExpected,
 								((SimpleNameExpressionNode)expression).Name,
 								"class", "variable");
 							break;
@@ -53,14 +53,14 @@ namespace MiniCSharpInterpreter
 						// one.
 						if (returnType.Name == "void")
 						{
-							this.AddError(CompilerErrorCode.VoidMethodReturns, containingMember);
+							this.AddError(CompilerErrorCode.ReturnKeywordMustNotBeFollowedByAnExpression, containingMember);
 						}
 						else
 						{
 							if (Conversions.CanImplicitlyConvert(expression, returnType)
-								== ConversionType.None)
+								== ConversionType.NotPossible)
 							{
-								this.AddError(expression.Position, CompilerErrorCode.NoImplicitConversion,
+								this.AddError(expression.Position, CompilerErrorCode.CannotImplicitlyConvertTypes,
 									expression.Type.TypeDeclaration, returnType);
 							}
 						}
@@ -72,7 +72,7 @@ namespace MiniCSharpInterpreter
 				TypeDeclarationNode returnType = containingMember.Type.TypeDeclaration;
 				if (returnType.Name != "void")
 				{
-					this.AddError(CompilerErrorCode.NonVoidMethodMustReturnValue, returnType);
+					this.AddError(CompilerErrorCode.AnObjectOfATypeConvertibleToTypeIsRequired, returnType);
 				}
 			}
 

@@ -56,7 +56,7 @@ namespace MiniCSharpInterpreter {
 
 					// check that right type is a reference type
 					if (!right.TypeDeclaration.IsReferenceType) {
-						AddError(CompilerErrorCode.InvalidValueTypeInAsExpression, right.TypeDeclaration);
+						AddError(CompilerErrorCode.TheAsOperatorMustBeUsedWithAReferenceType, right.TypeDeclaration);
 						return;
 					}
 
@@ -66,7 +66,7 @@ namespace MiniCSharpInterpreter {
 					// Unboxing is not accepted for 'as' here, so 'as' to a value type never gets
 					// this far.
 					if (cvType != ConversionType.Boxing && cvType != ConversionType.Identity && cvType != ConversionType.Reference) {
-						AddError(CompilerErrorCode.InvalidExplicitConversion, left.Type.TypeDeclaration, right.TypeDeclaration);
+						AddError(CompilerErrorCode.CannotExplicitlyConvertTypes, left.Type.TypeDeclaration, right.TypeDeclaration);
 						return;
 					}
 

@@ -92,7 +92,7 @@ namespace MiniCSharpInterpreter
 			// try type names
 			declaration = MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType(name);
 			if (declaration != null
-				&& declaration.DeclarationType == DeclarationType.Class)
+				&& declaration.DeclarationType == DeclarationType.Type)
 			{
 				// A class name has no type of its own; callers reject a Type classification where
 				// a value is needed.

@@ -99,7 +99,7 @@ namespace MiniCSharpInterpreter
                             }
                             else
                             {
-                                AddError(CompilerErrorCode.DuplicateCase, "default:");
+                                AddError(CompilerErrorCode.TheLabelAlreadyOccursInSameSwitchSatement, "default:");
                             }
                         }
                         else
@@ -122,15 +122,15 @@ namespace MiniCSharpInterpreter
                                     break;
 
                                 case ExpressionClassification.Type:
-                                    AddError(sectionExpression.Position, CompilerErrorCode.NameDoesntExistInCnotrext, 
+                                    AddError(sectionExpression.Position, CompilerErrorCode.NameDenotesSomethingWhereSomethingElseWasExpected, 
                                         ((SimpleNameExpressionNode)sectionExpression).Name, "class", "variable");
                                     odredjenaExpresija = true;
                                     break;
 
                                 default:
-                                    if (Conversions.CanImplicitlyConvert(sectionExpression, expression.Type.TypeDeclaration) == ConversionType.None)
+                                    if (Conversions.CanImplicitlyConvert(sectionExpression, expression.Type.TypeDeclaration) == ConversionType.NotPossible)
                                     {
-                                        AddError(CompilerErrorCode.CannotImplicitlyConvert, sectionExpression.Type, expression.Type);
+                                        AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, sectionExpression.Type, expression.Type);
                                         odredjenaExpresija = true;
                                     }
                                     else if (sectionExpression.ConstantValue == null)
@@ -148,7 +148,7 @@ namespace MiniCSharpInterpreter
                                             // literal nodes are produced.
                                             if (l == sectionExpression.ConstantValue)
                                             {
-                                                AddError(CompilerErrorCode.DuplicateCase, "case " + sectionExpression.ConstantValue + ":");
+                                                AddError(CompilerErrorCode.TheLabelAlreadyOccursInSameSwitchSatement, "case " + sectionExpression.ConstantValue + ":");
                                                 imaVrednosti = true;
                                                 break;
                                             }
@@ -192,7 +192,7 @@ namespace MiniCSharpInterpreter
                         {
                             
                             string label = section.SectionExpressions[0] == null ? "default:": "case " + ((ExpressionNode)section.SectionExpressions[0]).ConstantValue + ":";
-                            AddError(CompilerErrorCode.FallThroughLabellForm, label);
+                            AddError(CompilerErrorCode.ControlCannotFallThroughFromOneCaseToAnother, label);
                         }
                     }
                 }

@@ -82,7 +82,7 @@ namespace MiniCSharpInterpreter {
 				//* not array type *//
 				typeDeclaration = MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType(name);
 				if(typeDeclaration == null) {
-					AddError(CompilerErrorCode.UnknownType, name);
+					AddError(CompilerErrorCode.TheTypeCouldNotBeFound, name);
 					//* so TypeRefNode will be analyzed but error is stored until somebody reparents it *//
 					return;
 				}

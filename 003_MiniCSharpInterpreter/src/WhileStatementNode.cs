@@ -39,15 +39,15 @@ namespace MiniCSharpInterpreter
 				{
 					case ExpressionClassification.MethodGroup:
 						NameAccessNode nameAccessNode = (NameAccessNode)condition;
-						AddError(condition.Position, CompilerErrorCode.InvalidExpressionTerm, nameAccessNode.Declaration);
+						AddError(condition.Position, CompilerErrorCode.MethodReferencedWithoutParentheses, nameAccessNode.Declaration);
 						break;
 					case ExpressionClassification.Type:
-						AddError(condition.Position, CompilerErrorCode.BadSKunknown, ((SimpleNameExpressionNode)condition).Name, "class", "variable");
+						AddError(condition.Position, CompilerErrorCode.NameDenotesSomethingWhereSomethingElseWasExpected, ((SimpleNameExpressionNode)condition).Name, "class", "variable");
 						break;
 					default:
 						TypeDeclarationNode boolType  = MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("bool");
-						if (!Conversions.CanImplicitlyConvert(condition, boolType))
-							AddError(condition.Position, CompilerErrorCode.ConstantExpressionRequired, condition.Type.TypeDeclaration, boolType);
+						if (Conversions.CanImplicitlyConvert(condition, boolType) == ConversionType.NotPossible)
+							AddError(condition.Position, CompilerErrorCode.CannotImplicitlyConvertTypes, condition.Type.TypeDeclaration, boolType);
 						else
 						{
 							// A constant true condition means the loop can only be left by break;

@@ -40,7 +40,7 @@ namespace MiniCSharpInterpreter {
 	}
 
 	[Serializable]
-	internal abstract class TypeMemberDeclarationNode : ProgramNode, ISymbolTableItem, INamedDeclaration {
+	internal abstract class TypeMemberDeclarationNode : ProgramNode, INamedDeclaration {
 
 		protected TypeReferenceNode type;
 		protected TypeDeclarationNode typeDeclaration;
@@ -101,7 +101,7 @@ namespace MiniCSharpInterpreter {
 		/// </summary>
 		public virtual void AnalyzeDeclaration() {
 			if (Name == TypeDeclaration.Name)
-				AddError(CompilerErrorCode.NameMustDifferFromEnclosingTypeName, Name);
+				AddError(CompilerErrorCode.MemberNamesCannotBeTheSameAsTheirContainingType, Name);
 			if (type != null) {
 				type.AnalyzeType();
 				if (type.Erroneous)
@@ -142,7 +142,7 @@ namespace MiniCSharpInterpreter {
 	// represents the group of methods with the same name
 	// they are all declared within the same type
 	// each one is represented by its method declaration node
-	internal class MethodGroupNode : TypeMemberDeclarationNode, ISymbolTableItem, INamedDeclaration {
+	internal class MethodGroupNode : TypeMemberDeclarationNode, INamedDeclaration {
 
 		/// <summary>
 		/// Every method in the group has the same name and is declared in the same type; overload
@@ -174,7 +174,7 @@ namespace MiniCSharpInterpreter {
 
 
 	[Serializable]
-	internal class FormalParameterNode : ProgramNode, ILocalDeclaration, ISymbolTableItem, INamedDeclaration {
+	internal class FormalParameterNode : ProgramNode, ILocalDeclaration, INamedDeclaration {
 
 		private ParameterModifier modifier;
 		private FormalParameterType parameterType;
@@ -343,7 +343,7 @@ namespace MiniCSharpInterpreter {
 	}
 
 
-	internal class LocalDeclarationNode : StatementNode, ISymbolTableItem, INamedDeclaration, ILocalDeclaration {
+	internal class LocalDeclarationNode : StatementNode, INamedDeclaration, ILocalDeclaration {
 
 		private TypeReferenceNode type;
 		private VariableInitializerNode initializer;
@@ -429,14 +429,14 @@ namespace MiniCSharpInterpreter {
 
 			// A name clash with the current or any enclosing scope, or with any child scope, is
 			// rejected, and in either case the local is neither inserted nor analyzed further.
-			ISymbolTableItem item = containingDeclarationSpace.GetSymbol(Name);
+			INamedDeclaration item = containingDeclarationSpace.GetSymbol(Name);
 			if (item != null) {
-				AddError(CompilerErrorCode.LocalMemberDeclaredTwice, this, "parent or current");
+				AddError(CompilerErrorCode.ALocalVariableCannotBeDeclared, this, "parent or current");
 				return;
 			}
 			item = containingDeclarationSpace.GetSymbolFromChildScopes(Name);
 			if (item != null) {
-				AddError(CompilerErrorCode.LocalMemberDeclaredTwice, this, "child");
+				AddError(CompilerErrorCode.ALocalVariableCannotBeDeclared, this, "child");
 				return;
 			}
 			// The local is inserted before its initializer is analyzed, so the initializer can
@@ -469,8 +469,8 @@ namespace MiniCSharpInterpreter {
 				valueExpression.AnalyzeExecutableCode(containingMember, containingDeclarationSpace);
 				if (valueExpression.Erroneous)
 					erroneous = true;
-				else if (Conversions.CanImplicitlyConvert(ValueExpression, Type.TypeDeclaration) == ConversionType.None)
-					AddError(CompilerErrorCode.ImplicitConversionImpossible, ValueExpression.Type, Type);
+				else if (Conversions.CanImplicitlyConvert(ValueExpression, Type.TypeDeclaration) == ConversionType.NotPossible)
+					AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, ValueExpression.Type, Type);
 
 			}
 			// Only error-free locals join LocalDeclarations, so later definite-assignment passes
@@ -513,8 +513,8 @@ namespace MiniCSharpInterpreter {
 				return;
 			containingMember.AddLocalVariable(this);
 			if (valueExpression != null) {
-				if (Conversions.CanImplicitlyConvert(valueExpression, Type.TypeDeclaration) == ConversionType.None)
-					AddError(CompilerErrorCode.ImplicitConversionImpossible, valueExpression.Type.Name, Type.Name);
+				if (Conversions.CanImplicitlyConvert(valueExpression, Type.TypeDeclaration) == ConversionType.NotPossible)
+					AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, valueExpression.Type.Name, Type.Name);
 				// A local with an initializer starts Assigned even if the conversion check above
 				// reported an error; without one it starts NotAssigned.
 				DefiniteAssignmentState = DefiniteAssignmentState.Assigned;
@@ -619,8 +619,8 @@ namespace MiniCSharpInterpreter {
 			if (!erroneous) {
 				TypeReferenceNode enumeratorElementType = CheckCollection(containingMember.TypeDeclaration);
 				if (enumeratorElementType != null)
-					if (Conversions.CanExplicitlyConvert(enumeratorElementType.TypeDeclaration, iterationVariable.Type.TypeDeclaration) == ConversionType.None)
-						AddError(CompilerErrorCode.ExplicitConversionImpossible, enumeratorElementType.TypeDeclaration, iterationVariable.Type.TypeDeclaration);
+					if (Conversions.CanExplicitlyConvert(enumeratorElementType.TypeDeclaration, iterationVariable.Type.TypeDeclaration) == ConversionType.NotPossible)
+						AddError(CompilerErrorCode.CannotExplicitlyConvertTypes, enumeratorElementType.TypeDeclaration, iterationVariable.Type.TypeDeclaration);
 			}
 			statement.Reachable = reachable;
 			// A block reports its own unreachable statements, so the error is raised here only for
@@ -660,7 +660,7 @@ namespace MiniCSharpInterpreter {
 				}
 			}
 			if (enumeratorType == null || enumeratorType.Name == "void") {
-				AddError(CompilerErrorCode.ForeachStatementNeedsMemberInCollection, collection.Type.TypeDeclaration, collection.Type.TypeDeclaration, "GetEnumerator");
+				AddError(CompilerErrorCode.ForeachStatementCannotOperateOnCollection, collection.Type.TypeDeclaration, collection.Type.TypeDeclaration, "GetEnumerator");
 				return null;
 			}
 
@@ -676,7 +676,7 @@ namespace MiniCSharpInterpreter {
 				}
 			}
 			if (moveNextMethod == null) {
-				AddError(CompilerErrorCode.ForeachStatementNeedsMemberInCollection, collection.Type.TypeDeclaration, enumeratorType, "MoveNext");
+				AddError(CompilerErrorCode.ForeachStatementCannotOperateOnCollection, collection.Type.TypeDeclaration, enumeratorType, "MoveNext");
 				return null;
 			}
 
@@ -691,7 +691,7 @@ namespace MiniCSharpInterpreter {
 					return property.Type;
 				}
 			}
-			AddError(CompilerErrorCode.ForeachStatementNeedsMemberInCollection, collection.Type.TypeDeclaration, enumeratorType, "Current");
+			AddError(CompilerErrorCode.ForeachStatementCannotOperateOnCollection, collection.Type.TypeDeclaration, enumeratorType, "Current");
 			return null;
 		}
 
