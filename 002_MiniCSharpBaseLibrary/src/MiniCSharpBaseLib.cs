@@ -18,6 +18,15 @@ namespace MiniCSharpBaseLibrary
         private Stream contentStream;
         private byte[] bytes;
 
+        public MiniCSharpBaseLib()
+        {
+            // The serialized declarations of src/BaseLibrary.mcs, embedded at build time.
+            using (Stream resource = typeof(MiniCSharpBaseLib).Assembly.GetManifestResourceStream("mcsbaselib.bin"))
+            {
+                bytes = new BinaryReader(resource).ReadBytes((int)resource.Length);
+            }
+        }
+
         public override Stream GetSerializedContentStream()
         {
             // The stream is created on the first call only, so every later call returns the same

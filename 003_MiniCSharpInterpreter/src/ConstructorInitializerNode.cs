@@ -119,7 +119,7 @@ namespace MiniCSharpInterpreter
                 arrayLocation.GenerateInstructions(instructions, ExpressionInstructionsType.Basic | ExpressionInstructionsType.LoadValue);
             }
 
-            instructions.Add(InstructionCode.Call, selectedConstructor);
+            instructions.Add(InstructionCode.Call, (FunctionMemberNode)selectedConstructor);
         }
     }
 }
