@@ -32,6 +32,11 @@ namespace DTEnv
     ActionBar PopupActionBar { get; }
   }
 
+  public interface ActionBarComboBox : ActionBarControl
+  {
+    int Index { get; }
+  }
+
   public interface ActionBarButton : ActionBarControl
   {
     ActionBarButtonState State { get; set; }

@@ -34,6 +34,8 @@ namespace DTEnv
     public ConcreteDTE()
     {
       InitializeComponent();
+      // Mono's panel would autosize to all bars in one row; unsized, it takes its rows' height.
+      toolStripPanel.AutoSize = Type.GetType("Mono.Runtime") == null;
       // InitializeComponent must run first, since the action bars need toolStripPanel and SetDTE
       // needs container.
       actionBars = new ConcreteActionBars(this, toolStripPanel);

@@ -23,6 +23,8 @@ namespace DTEnv
             this.DropDown = new ConcretePopupBar(id, caption);
             this.controls = new ConcreteActionBarControls((ActionBar)this.DropDown);
             this.customCaption = caption;
+            // Mono sizes an item by the base text, not by the overridden Text.
+            base.Text = this.Text;
             this.id = id;
             this.ImageTransparentColor = Color.Magenta;
             this.type = ActionBarControlType.Popup;
@@ -44,6 +46,7 @@ namespace DTEnv
             this.Image = action.Image;
             this.ImageTransparentColor = Color.Magenta;
             this.customCaption = caption;
+            base.Text = this.Text;
             Click+=new EventHandler(ConcreteMenuBarItemClick);
             type = ActionBarControlType.Button;
         }
@@ -119,7 +122,8 @@ namespace DTEnv
         {
             get
             {
-                if (this.customCaption == null)
+                // Tag is null while the constructor runs, when Mono already sizes the item.
+                if (this.customCaption == null && this.Tag != null)
                     return ((ConcreteAction)this.Tag).Caption;
                 else return this.customCaption;
             }

@@ -94,7 +94,8 @@ namespace DTEnv
       get
       {
         // A custom caption takes precedence. Otherwise the action's current caption is returned.
-        if (customCaption == null)
+        // Tag is null while the constructor runs, when Mono already sizes the button.
+        if (customCaption == null && Tag != null)
         {
           return ((ConcreteAction)Tag).Caption;
         }
