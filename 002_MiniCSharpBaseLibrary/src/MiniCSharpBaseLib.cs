@@ -831,12 +831,11 @@ namespace MiniCSharpBaseLibrary
         {
             ClassObjectData retVal = new ClassObjectData("string");
 
-            // At the end of input ReadLine returns null, and that null is wrapped in the returned
-            // string object.
+            // At the end of input ReadLine returns null.
             string input = env.StdInput.ReadLine();
             retVal.Fields[0] = new StringObjectData(input);
 
-            env.PushEvalStack(retVal);
+            env.PushEvalStack(input == null ? (ObjectData)NullObjectData.NullObject : retVal);
         }
 
         // Console.Read()

@@ -314,6 +314,7 @@ namespace MiniCSharpInterpreter
                     
                     ExpressionNode expression = (ExpressionNode)node;
                     expression.GenerateInstructions(instructions, ExpressionInstructionsType.Basic | ExpressionInstructionsType.LoadValue);
+                    Conversions.GenerateInstructions(expression, elementType, instructions);
                     instructions.Add(InstructionCode.StoreElement, dimension + 1);
                 }
             }

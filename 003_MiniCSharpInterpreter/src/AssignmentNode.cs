@@ -231,16 +231,13 @@ namespace MiniCSharpInterpreter
 
                     if ((type & ExpressionInstructionsType.LoadValue) != 0)
                     {
-                        // The value is duplicated so that one copy is consumed by the store and
-                        // the other becomes the expression's result.
-                        instructions.Add(InstructionCode.Duplicate);
-
                         SimpleNameExpressionNode simpleNameExpressionNode = left as SimpleNameExpressionNode;
                         // Non-local targets may evaluate their location again when loaded, so the
-                        // result is kept in a temporary. A local is simply loaded again after the
-                        // store.
+                        // value is duplicated and one copy kept in a temporary as the result. A
+                        // local is simply loaded again after the store.
                         if (simpleNameExpressionNode == null || !(simpleNameExpressionNode.Declaration is ILocalDeclaration))
                         {
+                            instructions.Add(InstructionCode.Duplicate);
                             returnValue = new TempVariable();
                             instructions.FunctionMember.AddLocalVariable(returnValue);
                             returnValue.GenerateInstructions(instructions, ExpressionInstructionsType.StoreValue);
@@ -290,11 +287,10 @@ namespace MiniCSharpInterpreter
 
                     if ((type & ExpressionInstructionsType.LoadValue) != 0)
                     {
-                        instructions.Add(InstructionCode.Duplicate);
-                      
                         SimpleNameExpressionNode simpleNameExpressionNode = left as SimpleNameExpressionNode;
                         if (simpleNameExpressionNode == null || !(simpleNameExpressionNode.Declaration is ILocalDeclaration))
                         {
+                            instructions.Add(InstructionCode.Duplicate);
                             returnValue = new TempVariable();
                             instructions.FunctionMember.AddLocalVariable(returnValue);
                             returnValue.GenerateInstructions(instructions, ExpressionInstructionsType.StoreValue);

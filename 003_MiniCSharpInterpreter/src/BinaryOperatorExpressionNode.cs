@@ -206,9 +206,7 @@ namespace MiniCSharpInterpreter
 
 
 
-            // Folding is tried only when both operands are constants. Only the left operand's
-            // conversion decides calc_constant, because the right-hand switch assigns it to
-            // itself.
+            // Folding is tried only when both operands are constants and both conversions allow it.
             if (Left.ConstantValue != null && Right.ConstantValue != null)
             {
                 bool calc_constant = false;
@@ -235,29 +233,28 @@ namespace MiniCSharpInterpreter
                         break;
                 }
 
+                bool r_calc_constant = false;
                 switch (r_ot)
                 {
                     case ConversionType.Identity:
                     case ConversionType.Numeric:
                     case ConversionType.Enumeration:
                     case ConversionType.ConstantExpression:
-                        calc_constant = calc_constant;
+                        r_calc_constant = true;
                         break;
                     case ConversionType.Reference:
-                        if (Left is NullLiteralNode)
+                        if (Right is NullLiteralNode)
                         {
-                            calc_constant = calc_constant;
+                            r_calc_constant = true;
                         }
                         break;
                 }
 
-                if (calc_constant)
+                if (calc_constant && r_calc_constant)
                 {
-                    // The folded literal is analysed so that it gets its own type before
-                    // GenerateInstructions emits it.
+                    // GetConstantValue analyses the folded literal, or reports the error and
+                    // returns null.
                     constantValue = operation.GetConstantValue(Left, Right);
-                    constantValue.AnalyzeExecutableCode(containingMember,
-                    containingDeclarationSpace);
                 }
             }
 

@@ -138,7 +138,7 @@ namespace MiniCSharpInterpreter
             Add(CompilerErrorCode.CannotOverrideBecauseBasePropertyDoesNotHaveGetAccessor, "'{0}': cannot override because '{1}' does not have get accessor");
             Add(CompilerErrorCode.CannotOverrideBecauseBasePropertyDoesNotHaveSetAccessor, "'{0}': cannot override because '{1}' does not have set accessor");
             Add(CompilerErrorCode.TypeDoesNotImplementInheritedAbstractMember, "'{0}' does not implement inherited abstract member '{1}'");
-            Add(CompilerErrorCode.ProgramHasMoreThanOneEntryPointDefined, "Program has more than one point defined");
+            Add(CompilerErrorCode.ProgramHasMoreThanOneEntryPointDefined, "Program has more than one entry point defined");
             Add(CompilerErrorCode.ProgramHasNoEntryPointDefined, "Program has no entry point defined");
             Add(CompilerErrorCode.TheEvaluationOfTheConstantValueInvolvesCircularDefinition, "The evaluation of the constant value for '{0}' involves circular definition.");
             Add(CompilerErrorCode.TheExpressionAssignedToConstantMustBeConstant, "The expression being assigned to '{0}' must be constant");

@@ -76,10 +76,10 @@ namespace MiniCSharpInterpreter
             instructions.Add(InstructionCode.LoadArgument, 0);
             int parameterCount = selectedConstructor.FormalParameters.Count;
 
-            // More arguments than parameters means params expanded form, so the last parameter is
-            // filled by a new array. For example, 2 formal parameters and 4 arguments give 1
-            // direct argument and an array of 3.
-            if (arguments.Count > parameterCount)
+            // In params expanded form the last parameter is filled by a new array. For example,
+            // 2 formal parameters and 4 arguments give 1 direct argument and an array of 3.
+            bool expandedForm = MiniCSharpSematicRules.IsApplicable(selectedConstructor, arguments) == FunctionMemberApplicableType.ApplicableInExpandedForm;
+            if (expandedForm)
                 parameterCount--;
 
             for (int i = 0; i < parameterCount; i++)
@@ -92,7 +92,7 @@ namespace MiniCSharpInterpreter
                     Conversions.GenerateInstructions(arguments[i].Expression, selectedConstructor.FormalParameters[i].Type.TypeDeclaration, instructions);
             }
 
-            if (arguments.Count > parameterCount)
+            if (expandedForm)
             {
                 ArrayDeclarationNode type = (ArrayDeclarationNode)selectedConstructor.FormalParameters[parameterCount].Type.TypeDeclaration;
 
@@ -113,7 +113,7 @@ namespace MiniCSharpInterpreter
                     instructions.Add(InstructionCode.LoadConstant, (i - parameterCount));
                     arguments[i].GenerateInstructions(instructions);
                     Conversions.GenerateInstructions(arguments[i].Expression, type.ElementType.TypeDeclaration, instructions);
-                    instructions.Add(InstructionCode.StoreElement);
+                    instructions.Add(InstructionCode.StoreElement, 1);
                 }
 
                 arrayLocation.GenerateInstructions(instructions, ExpressionInstructionsType.Basic | ExpressionInstructionsType.LoadValue);

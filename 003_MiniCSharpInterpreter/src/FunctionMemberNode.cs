@@ -96,7 +96,7 @@ namespace MiniCSharpInterpreter
 						&& paramDec.DefiniteAssignmentState != DefiniteAssignmentState.Assigned)
 					{
 						this.AddError(paramDec.Position, 
-							CompilerErrorCode.TheOutParameterMustBeAssignedTo, paramDec);
+							CompilerErrorCode.TheOutParameterMustBeAssignedTo, paramDec.Name);
 					}
 				}
 				else

@@ -25,33 +25,31 @@ namespace MiniCSharpInterpreter
             switch (InstructionCode)
             {
                 // The popped value must be a value-type object whose boxed value implements
-                // IConvertible. Out-of-range values throw OverflowException from Convert, and
-                // floating values are rounded to the nearest integer, with halves going to even:
-                // 2.5 converts to 2 and 3.5 converts to 4.
+                // IConvertible. Integral targets take C#'s unchecked cast: floating values are
+                // truncated (3.99 converts to 3) and integers wrap (300 to byte gives 44).
                 case InstructionCode.Convert:
                     ObjectData o = env.PopEvalStack();
                     IConvertible value = (IConvertible)((ValueTypeObjectData)o).ValueAsObject;
+                    long whole = type > ObjectDataType.Int64 ? 0 : value is float || value is double ? (long)value.ToDouble(null) : value is decimal ? (long)(decimal)value : value.ToInt64(null);
                     ObjectData converted = null;
                     // A target type not listed leaves converted null, and that null is what gets
                     // pushed.
                     switch (type)
                     {
-                        // Int8 maps to Convert.ToByte, which is unsigned, so -1 overflows while
-                        // 200 succeeds.
                         case ObjectDataType.Int8:
-                            converted = new Int8ObjectData(Convert.ToByte(value));
+                            converted = new Int8ObjectData((byte)whole);
                             break;
 
                         case ObjectDataType.Int16:
-                            converted = new Int16ObjectData(Convert.ToInt16(value));
+                            converted = new Int16ObjectData((short)whole);
                             break;
 
                         case ObjectDataType.Int32:
-                            converted = new Int32ObjectData(Convert.ToInt32(value));
+                            converted = new Int32ObjectData((int)whole);
                             break;
 
                         case ObjectDataType.Int64:
-                            converted = new Int64ObjectData(Convert.ToInt64(value));
+                            converted = new Int64ObjectData(whole);
                             break;
 
                         case ObjectDataType.Float32:

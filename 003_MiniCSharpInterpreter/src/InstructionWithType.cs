@@ -97,12 +97,15 @@ namespace MiniCSharpInterpreter {
 
         case InstructionCode.Unbox:
           obj = env.PopEvalStack();
-          if (!(obj is BoxedObjectData)) {
+          if (obj is NullObjectData) {
+            throw new InterpretationException(InterpretationExceptionCode.NullReference);
+          }
+          if (!(obj is ReferenceTypeObjectData)) {
             throw new BadlyAssembledException();
           }
-          // Unboxing requires the exact boxed type, compared by reference identity, not a derived
-          // or compatible type.
-          if ((object)((BoxedObjectData)obj).TypeDeclaration != (object)TypeDeclaration) {
+          // Unboxing requires a boxed value of the exact type, compared by reference identity, not
+          // a derived or compatible type.
+          if (!(obj is BoxedObjectData) || (object)((BoxedObjectData)obj).TypeDeclaration != (object)TypeDeclaration) {
             throw new InterpretationException(InterpretationExceptionCode.InvalidCastOperation, ((ReferenceTypeObjectData)obj).TypeDeclaration, TypeDeclaration);
           } else {
             obj = ((BoxedObjectData)obj).InnerValue;

@@ -169,8 +169,8 @@ namespace MiniCSharpInterpreter
                 }
 
                 // Extra arguments are packed into a new array of the params type; zero extra
-                // arguments produce no array here.
-                if (arguments.Count > methodParameterCount)
+                // arguments produce an empty array.
+                if (applicableType == FunctionMemberApplicableType.ApplicableInExpandedForm)
                 {
                     ArrayDeclarationNode variableParameter = (ArrayDeclarationNode)selectedMethod.FormalParameters[methodParameterCount].Type.TypeDeclaration;
 

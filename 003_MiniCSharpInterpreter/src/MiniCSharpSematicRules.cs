@@ -72,7 +72,7 @@ namespace MiniCSharpInterpreter {
 			}
 			//* normal form is not possible but we still can have expanded form version of applicability *//
 			//* if argument count does not match for expanded form return *//
-			if(arguments.Count < method.FormalParameters.Count) {
+			if(arguments.Count < method.FormalParameters.Count - 1) {
 				return FunctionMemberApplicableType.NotApplicable;
 			}
 			//* from this point we can be sure that expanded form is a candidat - let's check it *//
@@ -151,9 +151,9 @@ namespace MiniCSharpInterpreter {
 		/// </summary>
 		public static int CompareApplicability(IList<FormalParameterNode> first, IList<FormalParameterNode> second, IList<ArgumentNode> arguments) {
 			int firstIsBetter = 0; int secondIsBetter = 0;			
-			for(int i=0; i < arguments.Count; i++) {
+			for(int i=0; i < arguments.Count && i < first.Count && i < second.Count; i++) {
 				//* compare conversions: from argument[i] to first.Type and second.Type *//
-				int result = CompareConversions(arguments[i].Expression.Type.TypeDeclaration, first[0].Type.TypeDeclaration, second[0].Type.TypeDeclaration);
+				int result = CompareConversions(arguments[i].Expression.Type.TypeDeclaration, first[i].Type.TypeDeclaration, second[i].Type.TypeDeclaration);
 				if(result > 0) {
 					firstIsBetter ++;
 				}

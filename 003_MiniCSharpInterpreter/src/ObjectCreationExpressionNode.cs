@@ -138,7 +138,7 @@ namespace MiniCSharpInterpreter
 								instructions);
 					}
 					// parameter array
-					if (arguments.Count > boundToMethodParametersCount)
+					if (boundToMethodParametersCount < selectedConstructor.FormalParameters.Count)
 					{
 						ArrayDeclarationNode paramArrayType = (ArrayDeclarationNode)
 							selectedConstructor.FormalParameters[boundToMethodParametersCount].Type.TypeDeclaration;
@@ -168,7 +168,7 @@ namespace MiniCSharpInterpreter
 							Conversions.GenerateInstructions(
 								arguments[i].Expression,
 								paramArrayType.ElementType.TypeDeclaration, instructions);
-							instructions.Add(InstructionCode.StoreElement);
+							instructions.Add(InstructionCode.StoreElement, 1);
 						}
 						tempVar.GenerateInstructions(instructions,
 							ExpressionInstructionsType.Basic

@@ -223,6 +223,7 @@ namespace MiniCSharpInterpreter
                     if ((type & ExpressionInstructionsType.Basic) != 0)
                     {
                         instructions.Add(InstructionCode.LoadConstant, 1);
+                        Conversions.GenerateInstructions(MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("int"), expression.Type.TypeDeclaration, instructions);
                         if (Operator == UnaryExpressionOperator.Increment)
                         {
                             instructions.Add(InstructionCode.Add);

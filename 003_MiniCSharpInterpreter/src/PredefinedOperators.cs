@@ -387,11 +387,11 @@ namespace MiniCSharpInterpreter
 		static LiteralNode Multiplication(LiteralNode p1, LiteralNode p2)
 		{
 			if (p1 is IntLiteralNode)
-				return new IntLiteralNode(((IntLiteralNode)p1).Value * 
-				                          ((IntLiteralNode)p2).Value);
+				return new IntLiteralNode(checked(((IntLiteralNode)p1).Value * 
+				                          ((IntLiteralNode)p2).Value));
 			else if (p1 is LongLiteralNode)
-				return new LongLiteralNode(((LongLiteralNode)p1).Value * 
-				                           ((LongLiteralNode)p2).Value);
+				return new LongLiteralNode(checked(((LongLiteralNode)p1).Value * 
+				                           ((LongLiteralNode)p2).Value));
 			else if (p1 is FloatLiteralNode)
 				return new FloatLiteralNode(((FloatLiteralNode)p1).Value * 
 				                            ((FloatLiteralNode)p2).Value);
@@ -461,11 +461,11 @@ namespace MiniCSharpInterpreter
 		static LiteralNode Plus(LiteralNode p1, LiteralNode p2)
 		{
 			if (p1 is IntLiteralNode)
-				return new IntLiteralNode(((IntLiteralNode)p1).Value + 
-				                          ((IntLiteralNode)p2).Value);
+				return new IntLiteralNode(checked(((IntLiteralNode)p1).Value + 
+				                          ((IntLiteralNode)p2).Value));
 			else if (p1 is LongLiteralNode)
-				return new LongLiteralNode(((LongLiteralNode)p1).Value + 
-				                           ((LongLiteralNode)p2).Value);
+				return new LongLiteralNode(checked(((LongLiteralNode)p1).Value + 
+				                           ((LongLiteralNode)p2).Value));
 			else if (p1 is FloatLiteralNode)
 				return new FloatLiteralNode(((FloatLiteralNode)p1).Value + 
 				                            ((FloatLiteralNode)p2).Value);
@@ -488,11 +488,11 @@ namespace MiniCSharpInterpreter
 		static LiteralNode Minus(LiteralNode p1, LiteralNode p2)
 		{
 			if (p1 is IntLiteralNode)
-				return new IntLiteralNode(((IntLiteralNode)p1).Value - 
-				                          ((IntLiteralNode)p2).Value);
+				return new IntLiteralNode(checked(((IntLiteralNode)p1).Value - 
+				                          ((IntLiteralNode)p2).Value));
 			else if (p1 is LongLiteralNode)
-				return new LongLiteralNode(((LongLiteralNode)p1).Value - 
-				                           ((LongLiteralNode)p2).Value);
+				return new LongLiteralNode(checked(((LongLiteralNode)p1).Value - 
+				                           ((LongLiteralNode)p2).Value));
 			else if (p1 is FloatLiteralNode)
 				return new FloatLiteralNode(((FloatLiteralNode)p1).Value - 
 				                            ((FloatLiteralNode)p2).Value);
@@ -897,12 +897,12 @@ namespace MiniCSharpInterpreter
 			);
 
 			// Argument order is result, left, right. The first Minus entry means enum - enum
-			// yields int, and the second means enum - int yields the enum. Plus only pairs two
-			// enum values.
+			// yields int, and the second means enum - int yields the enum. Plus adds an int to
+			// an enum value.
 			binaryOperators.AddRange(
 			  new []
 			  {
-				new BinaryOperator(BinaryExpressionOperator.Plus, enumDeclarationNode.Name, enumDeclarationNode.Name, enumDeclarationNode.Name,
+				new BinaryOperator(BinaryExpressionOperator.Plus, enumDeclarationNode.Name, enumDeclarationNode.Name, "int",
 			 				   Plus, GenerateInstructionsPlus),
 			  	new BinaryOperator(BinaryExpressionOperator.Minus, "int", enumDeclarationNode.Name, enumDeclarationNode.Name,
 			  					   Minus, GenerateInstructionsMinus),

@@ -261,6 +261,7 @@ namespace MiniCSharpInterpreter
                         // The new value is formed as old plus or minus a literal 1, which is left
                         // on the stack for the store below.
                         instructions.Add(InstructionCode.LoadConstant, 1);
+                        Conversions.GenerateInstructions(MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("int"), expression.Type.TypeDeclaration, instructions);
                         if (Operator == UnaryExpressionOperator.Increment)
                         {
                             instructions.Add(InstructionCode.Add);
@@ -275,14 +276,12 @@ namespace MiniCSharpInterpreter
                     // the value after the update.
                     if ((type & ExpressionInstructionsType.LoadValue) != 0)
                     {
-                        // Duplicate to be used as value of expression.
-                        instructions.Add(InstructionCode.Duplicate);
-
-                        // Save value in local variable in order to have a
+                        // Save a duplicate in local variable in order to have a
                         // valid value for LoadValue.
                         if (!(expression is SimpleNameExpressionNode) ||
                             !(((SimpleNameExpressionNode)expression).Declaration is ILocalDeclaration))
                         {
+                            instructions.Add(InstructionCode.Duplicate);
                             tmpVariable = new TempVariable();
                             instructions.FunctionMember.AddLocalVariable(tmpVariable);
                             tmpVariable.GenerateInstructions(instructions, ExpressionInstructionsType.StoreValue);

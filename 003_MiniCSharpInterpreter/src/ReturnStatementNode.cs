@@ -89,9 +89,12 @@ namespace MiniCSharpInterpreter
 			if (Reachable)
 			{
 				if (Expression != null)
+				{
 					Expression.GenerateInstructions(instructions,
 						ExpressionInstructionsType.Basic
 						| ExpressionInstructionsType.LoadValue);
+					Conversions.GenerateInstructions(Expression, instructions.FunctionMember.Type.TypeDeclaration, instructions);
+				}
 				
 				// Jumps to the shared return label instead of returning directly, so the value
 				// stays on the stack for the single Return instruction.

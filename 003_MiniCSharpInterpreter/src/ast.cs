@@ -861,6 +861,8 @@ namespace MiniCSharpInterpreter {
 					ArrayElementAccessNode arrayElementAccess = expressionNode as ArrayElementAccessNode;
 					return arrayElementAccess.Indexes.Count + 1;	// 1 for Variable element access expression
 				case ExpressionClassification.PropertyAccess:
+					if (((PropertyDeclarationNode)((NameAccessNode)expressionNode).Declaration).OtherModifiers.Contains(TypeMemberModifier.Static))
+						return 0;
 					return 1;
 				case ExpressionClassification.Variable:
 					DeclarationType declarationType = ((NameAccessNode)expressionNode).Declaration.DeclarationType;
