@@ -8,7 +8,8 @@
  * conflicts. The one conflict left is the dangling else, resolved by shifting (the else
  * belongs to the nearest if).
  *
- * Regenerate the C# data with:  python3 gentables.py   (in this folder; needs bison 3.8)
+ * Regenerate the C# data (needs bison 3.8 and Python 3), from the repository root:
+ *     python3 003_MiniCSharpInterpreter/grammar/gentables.py
  */
 
 %define lr.default-reduction accepting

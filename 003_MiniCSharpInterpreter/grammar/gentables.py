@@ -9,15 +9,17 @@ Usage (from any folder):  python3 gentables.py
 3. Rewrites only the text between the "BEGIN GENERATED" / "END GENERATED" marker comments of
    MiniCSharpLALR1Parser.cs (the file is read fresh and written back; other lines are kept).
 
-Table (encoded as text, decoded by the parser's DecodeTable): row = state + 1 (bison state 0 is state 1); column =
-token number - 1 for terminals (end of input last), nonTermsBaseIndex + LHS index for gotos.
-Value: shift / goto = target state + 1; reduce by rule r = -r; accept = acceptNumber; 0 = error.
+Table (written as text, expanded by the parser's DecodeTable): row = state - 1, with bison's
+state 0 as state 1; column = token number - 1 for terminals (end of input last), then
+nonTermsBaseIndex + LHS index for gotos. Value: shift or goto = target state (numbered from 1);
+reduce by rule r = -r; accept = acceptNumber; 0 = error.
 """
 import os
 import re
 import subprocess
 import sys
 import tempfile
+import textwrap
 import xml.etree.ElementTree as ET
 
 ALPHABET = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz+/"
@@ -30,8 +32,8 @@ PARSER = os.path.join(HERE, "..", "src", "MiniCSharpLALR1Parser.cs")
 # these (statement and member terminators and the keywords that begin statements, members and
 # types).
 IMPORTANT = [";", "}", "{", "class", "enum", "abstract", "public", "protected", "private",
-             "static", "readonly", "virtual", "override", "const", "void", "if", "while", "do", "for", "foreach", "switch", "case", "default", "break",
-             "continue", "return"]
+             "static", "readonly", "virtual", "override", "const", "void", "if", "while", "do",
+             "for", "foreach", "switch", "case", "default", "break", "continue", "return"]
 # Tokens recovery may insert, tried in this order (the first under which the state reduces).
 INSERTABLE = [";", ")", "]", "}", "{", "IDENTIFIER", ",", ":", "=", "("]
 
@@ -89,11 +91,17 @@ def run_bison(tmp):
     return ET.parse(xml).getroot()
 
 
-def csharp_array(values, per_line=20, indent="            "):
+def csharp_array(values, per_line=16, indent="            "):
     out = []
     for i in range(0, len(values), per_line):
         out.append(indent + ", ".join(str(v) for v in values[i:i + per_line]) + ",")
     return "\n".join(out)
+
+
+def doc(text):
+    """Text as /// comment lines of the parser's data region."""
+    return "\n".join(textwrap.wrap(text, 100, initial_indent="        /// ", subsequent_indent="        /// ",
+                                    break_on_hyphens=False))
 
 
 def main():
@@ -114,6 +122,8 @@ def main():
             column["$end"] = eoi - 1
         elif 1 <= num <= len(names):
             column[t.get("name")] = num - 1
+        elif t.get("name") != "error":
+            sys.exit("gentables: %s is not a scanner token" % t.get("name"))
     # Bison rule number -> rule number of the grammar file (= case of GetAttributeForRule).
     order = {r: i + 1 for i, r in enumerate(rules)}
     if len(order) != len(rules):
@@ -221,7 +231,8 @@ def main():
 
         /// <summary>
         /// Left-hand-side nonterminal index for each rule, indexed from 0. It is added to the goto
-        /// base column when a reduce is done. Nonterminals, by index: %s.
+        /// base column when a reduce is done. Nonterminals, by index:
+%s
         /// </summary>
         private readonly int[] rulesLHSIndices = {
 %s
@@ -277,22 +288,24 @@ def main():
         }
 
         /// <summary>
-        /// Synchronizing tokens of panic-mode recovery: input is skipped up to one of them
-        /// (%s).
+        /// Synchronizing tokens of panic-mode recovery: input is skipped up to one of them:
+%s
         /// </summary>
         private int[] importantTokens =
             {%s};
         
         /// <summary>
         /// Tokens that recovery may insert. They are tried in this order, and the first one that
-        /// works is used (%s).
+        /// works is used:
+%s
         /// </summary>
         private int[] insertableTokens =
             {%s};
-""" % ("\n".join(name_lines), ", ".join("%d %s" % (i, n) for i, n in enumerate(lhs_names)),
+""" % ("\n".join(name_lines), doc(", ".join("%d=%s" % (i, n) for i, n in enumerate(lhs_names)) + "."),
        csharp_array(lhs_of), csharp_array(lengths), len(states), ncols, len(states), ncols,
-       encode(set_nums), encode(nums), VALUE_OFFSET, ALPHABET, VALUE_OFFSET, VALUE_OFFSET, " ".join(IMPORTANT), ", ".join(str(n) for n in numbers(IMPORTANT)),
-       " ".join(INSERTABLE), ", ".join(str(n) for n in numbers(INSERTABLE)))
+       encode(set_nums), encode(nums), VALUE_OFFSET, ALPHABET, VALUE_OFFSET, VALUE_OFFSET,
+       doc(" ".join(IMPORTANT)), ", ".join(str(n) for n in numbers(IMPORTANT)),
+       doc(" ".join(INSERTABLE)), ", ".join(str(n) for n in numbers(INSERTABLE)))
 
     raw = open(PARSER, "rb").read()
     bom = raw.startswith(b"\xef\xbb\xbf")

@@ -69,45 +69,84 @@ namespace MiniCSharpInterpreter {
 
         /// <summary>
         /// Left-hand-side nonterminal index for each rule, indexed from 0. It is added to the goto
-        /// base column when a reduce is done. Nonterminals, by index: 0 compilationUnit, 1 typeDeclarations, 2 typeDeclaration, 3 classOrEnumDeclaration, 4 enumDeclaration, 5 enumBody, 6 enumMemberDeclarations, 7 enumMemberDeclaration, 8 classDeclaration, 9 classModifiers, 10 classBase, 11 classBody, 12 classMemberDeclarations, 13 memberModifier, 14 memberModifiers, 15 classMemberDeclaration, 16 constantDeclaration, 17 constantDeclarators, 18 constantDeclarator, 19 fieldDeclaration, 20 variableDeclarators, 21 variableDeclarator, 22 unusedRule, 23 methodDeclaration, 24 methodHeader, 25 methodBody, 26 formalParameterList, 27 fixedParameters, 28 fixedParameter, 29 parameterModifierOpt, 30 parameterArray, 31 propertyDeclaration, 32 accessorDeclarations, 33 accessorDeclaration, 34 accessorBody, 35 constructorDeclaration, 36 constructorDeclarator, 37 constructorInitializer, 38 constructorInitializerOpt, 39 constructorBody, 40 type, 41 nonArrayType, 42 arrayType, 43 classType, 44 rankSpecifier, 45 rankSeparators, 46 arrayInitializer, 47 variableInitializers, 48 variableInitializer, 49 assignment, 50 assignmentOperator, 51 conditionalExpression, 52 conditionalOrExpression, 53 conditionalAndExpression, 54 inclusiveOrExpression, 55 exclusiveOrExpression, 56 andExpression, 57 equalityExpression, 58 relationalExpression, 59 shiftExpression, 60 additiveExpression, 61 multiplicativeExpression, 62 unaryExpression, 63 unaryExpressionNotPlusMinus, 64 prefixExpression, 65 postfixExpression, 66 castExpression, 67 constantExpression, 68 expression, 69 primaryNoNewArray, 70 primary, 71 suffixExpression, 72 nameAccess, 73 primitiveType, 74 methodInvocation, 75 argumentList, 76 argument, 77 variableReference, 78 arrayElementAccess, 79 expressions, 80 thisAccess, 81 objectCreationExpression, 82 arrayCreationExpression, 83 blockStatement, 84 localVariableDeclarationStatement, 85 statement, 86 statementWithoutTrailingSubstatement, 87 block, 88 blockStatements, 89 localVariableDeclaration, 90 localConstantDeclaration, 91 expressionStatement, 92 statementExpression, 93 ifThenStatement, 94 ifThenElseStatement, 95 switchStatement, 96 switchBlock, 97 switchBlockStatementGroups, 98 switchBlockStatementGroup, 99 switchLabels, 100 switchLabel, 101 whileStatement, 102 doStatement, 103 forStatement, 104 forInit, 105 forUpdate, 106 expressionOpt, 107 statementExpressionList, 108 foreachStatement, 109 jumpStatement, 110 literal.
+        /// base column when a reduce is done. Nonterminals, by index:
+        /// 0=compilationUnit, 1=typeDeclarations, 2=typeDeclaration, 3=classOrEnumDeclaration,
+        /// 4=enumDeclaration, 5=enumBody, 6=enumMemberDeclarations, 7=enumMemberDeclaration,
+        /// 8=classDeclaration, 9=classModifiers, 10=classBase, 11=classBody,
+        /// 12=classMemberDeclarations, 13=memberModifier, 14=memberModifiers,
+        /// 15=classMemberDeclaration, 16=constantDeclaration, 17=constantDeclarators,
+        /// 18=constantDeclarator, 19=fieldDeclaration, 20=variableDeclarators,
+        /// 21=variableDeclarator, 22=unusedRule, 23=methodDeclaration, 24=methodHeader,
+        /// 25=methodBody, 26=formalParameterList, 27=fixedParameters, 28=fixedParameter,
+        /// 29=parameterModifierOpt, 30=parameterArray, 31=propertyDeclaration,
+        /// 32=accessorDeclarations, 33=accessorDeclaration, 34=accessorBody,
+        /// 35=constructorDeclaration, 36=constructorDeclarator, 37=constructorInitializer,
+        /// 38=constructorInitializerOpt, 39=constructorBody, 40=type, 41=nonArrayType,
+        /// 42=arrayType, 43=classType, 44=rankSpecifier, 45=rankSeparators, 46=arrayInitializer,
+        /// 47=variableInitializers, 48=variableInitializer, 49=assignment, 50=assignmentOperator,
+        /// 51=conditionalExpression, 52=conditionalOrExpression, 53=conditionalAndExpression,
+        /// 54=inclusiveOrExpression, 55=exclusiveOrExpression, 56=andExpression,
+        /// 57=equalityExpression, 58=relationalExpression, 59=shiftExpression,
+        /// 60=additiveExpression, 61=multiplicativeExpression, 62=unaryExpression,
+        /// 63=unaryExpressionNotPlusMinus, 64=prefixExpression, 65=postfixExpression,
+        /// 66=castExpression, 67=constantExpression, 68=expression, 69=primaryNoNewArray,
+        /// 70=primary, 71=suffixExpression, 72=nameAccess, 73=primitiveType, 74=methodInvocation,
+        /// 75=argumentList, 76=argument, 77=variableReference, 78=arrayElementAccess,
+        /// 79=expressions, 80=thisAccess, 81=objectCreationExpression, 82=arrayCreationExpression,
+        /// 83=blockStatement, 84=localVariableDeclarationStatement, 85=statement,
+        /// 86=statementWithoutTrailingSubstatement, 87=block, 88=blockStatements,
+        /// 89=localVariableDeclaration, 90=localConstantDeclaration, 91=expressionStatement,
+        /// 92=statementExpression, 93=ifThenStatement, 94=ifThenElseStatement, 95=switchStatement,
+        /// 96=switchBlock, 97=switchBlockStatementGroups, 98=switchBlockStatementGroup,
+        /// 99=switchLabels, 100=switchLabel, 101=whileStatement, 102=doStatement, 103=forStatement,
+        /// 104=forInit, 105=forUpdate, 106=expressionOpt, 107=statementExpressionList,
+        /// 108=foreachStatement, 109=jumpStatement, 110=literal.
         /// </summary>
         private readonly int[] rulesLHSIndices = {
-            0, 0, 1, 1, 2, 3, 3, 4, 4, 5, 5, 5, 6, 6, 7, 7, 8, 8, 9, 9,
-            10, 10, 11, 11, 12, 12, 13, 13, 13, 13, 13, 13, 13, 13, 14, 14, 15, 15, 15, 15,
-            15, 15, 15, 15, 15, 15, 16, 17, 17, 18, 19, 20, 20, 21, 21, 22, 22, 23, 24, 24,
-            24, 24, 25, 25, 26, 27, 27, 26, 26, 28, 29, 29, 29, 30, 31, 32, 32, 32, 33, 34,
-            34, 35, 36, 36, 37, 37, 37, 37, 38, 38, 39, 39, 40, 40, 41, 42, 42, 43, 43, 43,
-            41, 44, 44, 45, 45, 46, 46, 46, 47, 47, 48, 48, 49, 50, 50, 50, 50, 50, 50, 50,
-            50, 50, 50, 50, 51, 51, 52, 52, 53, 53, 54, 54, 55, 55, 56, 56, 57, 57, 57, 58,
-            58, 58, 58, 58, 58, 58, 59, 59, 59, 60, 60, 60, 61, 61, 61, 61, 62, 62, 63, 62,
-            62, 64, 64, 63, 63, 65, 63, 66, 66, 66, 66, 67, 65, 65, 68, 69, 69, 70, 69, 69,
-            69, 69, 69, 71, 71, 72, 72, 72, 73, 73, 73, 73, 73, 73, 73, 73, 73, 73, 73, 74,
-            74, 74, 74, 75, 75, 76, 76, 76, 77, 78, 78, 79, 79, 80, 81, 81, 82, 82, 82, 83,
-            84, 85, 85, 85, 86, 86, 86, 86, 86, 87, 87, 88, 88, 83, 83, 89, 89, 89, 90, 91,
-            92, 92, 92, 93, 94, 95, 96, 96, 97, 97, 98, 99, 99, 100, 100, 85, 86, 85, 85, 101,
-            102, 103, 104, 104, 104, 105, 105, 106, 106, 107, 107, 108, 109, 109, 109, 109, 68, 70, 92, 92,
-            110, 110, 110, 110, 110, 110, 110, 110, 110,
+            0, 0, 1, 1, 2, 3, 3, 4, 4, 5, 5, 5, 6, 6, 7, 7,
+            8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 13, 13, 13, 13, 13,
+            13, 13, 14, 14, 15, 15, 15, 15, 15, 15, 15, 15, 15, 15, 16, 17,
+            17, 18, 19, 20, 20, 21, 21, 22, 22, 23, 24, 24, 24, 24, 25, 25,
+            26, 27, 27, 26, 26, 28, 29, 29, 29, 30, 31, 32, 32, 32, 33, 34,
+            34, 35, 36, 36, 37, 37, 37, 37, 38, 38, 39, 39, 40, 40, 41, 42,
+            42, 43, 43, 43, 41, 44, 44, 45, 45, 46, 46, 46, 47, 47, 48, 48,
+            49, 50, 50, 50, 50, 50, 50, 50, 50, 50, 50, 50, 51, 51, 52, 52,
+            53, 53, 54, 54, 55, 55, 56, 56, 57, 57, 57, 58, 58, 58, 58, 58,
+            58, 58, 59, 59, 59, 60, 60, 60, 61, 61, 61, 61, 62, 62, 63, 62,
+            62, 64, 64, 63, 63, 65, 63, 66, 66, 66, 66, 67, 65, 65, 68, 69,
+            69, 70, 69, 69, 69, 69, 69, 71, 71, 72, 72, 72, 73, 73, 73, 73,
+            73, 73, 73, 73, 73, 73, 73, 74, 74, 74, 74, 75, 75, 76, 76, 76,
+            77, 78, 78, 79, 79, 80, 81, 81, 82, 82, 82, 83, 84, 85, 85, 85,
+            86, 86, 86, 86, 86, 87, 87, 88, 88, 83, 83, 89, 89, 89, 90, 91,
+            92, 92, 92, 93, 94, 95, 96, 96, 97, 97, 98, 99, 99, 100, 100, 85,
+            86, 85, 85, 101, 102, 103, 104, 104, 104, 105, 105, 106, 106, 107, 107, 108,
+            109, 109, 109, 109, 68, 70, 92, 92, 110, 110, 110, 110, 110, 110, 110, 110,
+            110,
         };
         /// <summary>
         /// Number of right-hand-side symbols for each rule, indexed from 0. This is how many
         /// entries each reduce pops from both stacks; a length of 0 means an empty rule.
         /// </summary>
         private readonly int[] rulesLengths = {
-            1, 0, 1, 2, 1, 1, 1, 3, 4, 2, 3, 4, 1, 3, 1, 3, 5, 6, 1, 0,
-            2, 0, 2, 3, 1, 2, 1, 1, 1, 1, 1, 1, 1, 1, 1, 2, 1, 1, 1, 1,
-            1, 2, 2, 2, 2, 2, 4, 1, 3, 3, 3, 1, 3, 1, 3, 1, 1, 2, 5, 4,
-            5, 4, 1, 1, 1, 3, 1, 1, 3, 3, 1, 1, 0, 3, 5, 1, 2, 0, 2, 1,
-            1, 2, 4, 5, 5, 4, 5, 4, 0, 1, 1, 1, 1, 1, 1, 2, 2, 1, 1, 1,
-            1, 3, 2, 1, 2, 2, 3, 4, 1, 3, 1, 1, 3, 1, 1, 1, 1, 1, 1, 1,
-            1, 1, 1, 1, 1, 5, 1, 3, 1, 3, 1, 3, 1, 3, 1, 3, 1, 3, 3, 1,
-            3, 3, 3, 3, 3, 3, 1, 3, 3, 1, 3, 3, 1, 3, 3, 3, 2, 2, 1, 1,
-            1, 2, 2, 2, 2, 1, 1, 4, 5, 4, 5, 1, 1, 1, 1, 1, 3, 1, 1, 1,
-            1, 1, 1, 2, 2, 3, 3, 3, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 4,
-            3, 4, 3, 1, 3, 1, 2, 2, 1, 4, 4, 1, 3, 1, 4, 5, 6, 5, 4, 1,
-            2, 1, 1, 1, 1, 1, 1, 1, 1, 3, 2, 1, 2, 1, 1, 2, 2, 2, 4, 2,
-            1, 1, 1, 5, 7, 5, 3, 2, 1, 2, 2, 1, 2, 3, 2, 1, 1, 1, 1, 5,
-            7, 9, 1, 1, 0, 1, 0, 1, 0, 1, 3, 8, 2, 2, 2, 3, 1, 1, 1, 1,
-            1, 1, 1, 1, 1, 1, 1, 1, 1,
+            1, 0, 1, 2, 1, 1, 1, 3, 4, 2, 3, 4, 1, 3, 1, 3,
+            5, 6, 1, 0, 2, 0, 2, 3, 1, 2, 1, 1, 1, 1, 1, 1,
+            1, 1, 1, 2, 1, 1, 1, 1, 1, 2, 2, 2, 2, 2, 4, 1,
+            3, 3, 3, 1, 3, 1, 3, 1, 1, 2, 5, 4, 5, 4, 1, 1,
+            1, 3, 1, 1, 3, 3, 1, 1, 0, 3, 5, 1, 2, 0, 2, 1,
+            1, 2, 4, 5, 5, 4, 5, 4, 0, 1, 1, 1, 1, 1, 1, 2,
+            2, 1, 1, 1, 1, 3, 2, 1, 2, 2, 3, 4, 1, 3, 1, 1,
+            3, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 5, 1, 3,
+            1, 3, 1, 3, 1, 3, 1, 3, 1, 3, 3, 1, 3, 3, 3, 3,
+            3, 3, 1, 3, 3, 1, 3, 3, 1, 3, 3, 3, 2, 2, 1, 1,
+            1, 2, 2, 2, 2, 1, 1, 4, 5, 4, 5, 1, 1, 1, 1, 1,
+            3, 1, 1, 1, 1, 1, 1, 2, 2, 3, 3, 3, 1, 1, 1, 1,
+            1, 1, 1, 1, 1, 1, 1, 4, 3, 4, 3, 1, 3, 1, 2, 2,
+            1, 4, 4, 1, 3, 1, 4, 5, 6, 5, 4, 1, 2, 1, 1, 1,
+            1, 1, 1, 1, 1, 3, 2, 1, 2, 1, 1, 2, 2, 2, 4, 2,
+            1, 1, 1, 5, 7, 5, 3, 2, 1, 2, 2, 1, 2, 3, 2, 1,
+            1, 1, 1, 5, 7, 9, 1, 1, 0, 1, 0, 1, 0, 1, 3, 8,
+            2, 2, 2, 3, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1,
+            1,
         };
         /// <summary>
         /// LALR(1) action and goto table, [state - 1, column]: shift or goto to state n is n, reduce
@@ -387,15 +426,17 @@ namespace MiniCSharpInterpreter {
         }
 
         /// <summary>
-        /// Synchronizing tokens of panic-mode recovery: input is skipped up to one of them
-        /// (; } { class enum abstract public protected private static readonly virtual override const void if while do for foreach switch case default break continue return).
+        /// Synchronizing tokens of panic-mode recovery: input is skipped up to one of them:
+        /// ; } { class enum abstract public protected private static readonly virtual override
+        /// const void if while do for foreach switch case default break continue return
         /// </summary>
         private int[] importantTokens =
             {8, 10, 9, 60, 68, 52, 85, 84, 83, 90, 86, 95, 81, 61, 99, 72, 100, 65, 70, 71, 92, 58, 64, 56, 62, 88};
         
         /// <summary>
         /// Tokens that recovery may insert. They are tried in this order, and the first one that
-        /// works is used (; ) ] } { IDENTIFIER , : = ().
+        /// works is used:
+        /// ; ) ] } { IDENTIFIER , : = (
         /// </summary>
         private int[] insertableTokens =
             {8, 14, 12, 10, 9, 1, 16, 17, 19, 13};
