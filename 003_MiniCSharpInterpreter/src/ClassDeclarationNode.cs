@@ -279,7 +279,7 @@ namespace MiniCSharpInterpreter
 				{
 					MethodDeclarationNode overrideBase = FindAccessibleOverrideBaseTo(method);
 					if (CheckOverrideMethod(method, overrideBase))
-						vft[overrideBase.VirtualMemberTableIndex] = method;
+						vft[method.VirtualMemberTableIndex = overrideBase.VirtualMemberTableIndex] = method;
 				}
 				if (method.OtherModifiers.Contains(TypeMemberModifier.Abstract) && Modifier != ClassModifier.Abstract)
 				{
@@ -303,10 +303,10 @@ namespace MiniCSharpInterpreter
 
 					if (CheckOverrideProperty(property, overrideBase))
 					{
-						if (overrideBase.GetAccessor != null)
-							vft[overrideBase.GetAccessor.VirtualMemberTableIndex] = property.GetAccessor;
-						if (overrideBase.SetAccessor != null)
-							vft[overrideBase.SetAccessor.VirtualMemberTableIndex] = property.SetAccessor;
+						if (property.GetAccessor != null)
+							vft[property.GetAccessor.VirtualMemberTableIndex = overrideBase.GetAccessor.VirtualMemberTableIndex] = property.GetAccessor;
+						if (property.SetAccessor != null)
+							vft[property.SetAccessor.VirtualMemberTableIndex = overrideBase.SetAccessor.VirtualMemberTableIndex] = property.SetAccessor;
 					}
 				}
 				if (property.OtherModifiers.Contains(TypeMemberModifier.Abstract) && Modifier != ClassModifier.Abstract)

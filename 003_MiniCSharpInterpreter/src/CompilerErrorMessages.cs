@@ -161,7 +161,7 @@ namespace MiniCSharpInterpreter
             // These codes have their code text as the message and take no arguments.
             Add(CompilerErrorCode.MCS0113, "MCS0113");
             Add(CompilerErrorCode.MCS0114, "MCS0114");
-            Add(CompilerErrorCode.MCS0115, "MCS0116");
+            Add(CompilerErrorCode.MCS0115, "MCS0115");
             // The following codes concern command-line options and source files rather than
             // program text.
             Add(CompilerErrorCode.AllParametersMustBeSpecifiedBeforeSourceFiles, "All parameters must be specified before source files ('{0}')");

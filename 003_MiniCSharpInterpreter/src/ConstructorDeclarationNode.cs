@@ -122,9 +122,17 @@ namespace MiniCSharpInterpreter
             // implicit initializer
             if (constructorInitializer == null && !OtherModifiers.Contains(TypeMemberModifier.Static)
                 && TypeDeclaration.Name != "object" && TypeDeclaration.Name != "void")
+            {
+                // The implicit base() reports its errors at the constructor.
                 constructorInitializer = new ConstructorInitializerNode(ConstructorInitializerType.Base, null);
+                constructorInitializer.Position = Position;
+            }
 
-            if (constructorInitializer != null) constructorInitializer.AnalyzeExecutableCode(this, symbolTable);
+            if (constructorInitializer != null)
+            {
+                constructorInitializer.AnalyzeExecutableCode(this, symbolTable);
+                if (constructorInitializer.Erroneous) erroneous = true;
+            }
 
             // Reset before analyzing the body, which counts locals as it declares them.
             localVariablesCount = 0;
@@ -141,9 +149,9 @@ namespace MiniCSharpInterpreter
 
         public override void GenerateInstructions()
         {
-            // Field initializers run first, before the base or this initializer and the body;
-            // instance constructors set only instance fields, static constructors only static
-            // fields.
+            // Field initializers run first, before the base initializer and the body (a
+            // constructor with a this initializer leaves them to the one it calls); instance
+            // constructors set only instance fields, static constructors only static fields.
             foreach (FieldDeclarationNode field in ((ClassDeclarationNode)TypeDeclaration).Fields)
             {
                 if (field.ValueExpression != null)
@@ -151,6 +159,8 @@ namespace MiniCSharpInterpreter
                     if (!field.OtherModifiers.Contains(TypeMemberModifier.Static)
                         && !OtherModifiers.Contains(TypeMemberModifier.Static))
                     {
+                        if (ConstructorInitializer != null && ConstructorInitializer.Type == ConstructorInitializerType.This)
+                            continue;
                         // Argument 0 is the object under construction; it is pushed below the
                         // value so StoreField finds both.
                         Instructions.Add(InstructionCode.LoadArgument, 0);

@@ -101,14 +101,13 @@ namespace MiniCSharpInterpreter
                 // resolved through the base type's virtual table slot, and an abstract base method
                 // cannot be called.
                 if (memberAccess.InstanceOrType is BaseAccessExpressionNode)
+                {
+                    virtualCall = false;
+                    if (selectedMethod.VirtualMemberTableIndex >= 0)
+                        selectedMethod = (MethodDeclarationNode)((BaseAccessExpressionNode)memberAccess.InstanceOrType).Type.TypeDeclaration.VirtualFunctionMemberTable[selectedMethod.VirtualMemberTableIndex];
                     if (selectedMethod.OtherModifiers.Contains(TypeMemberModifier.Abstract))
                         AddError(CompilerErrorCode.CannotCallAnAbstractBaseMember, selectedMethod);
-                    else
-                    {
-                        virtualCall = false;
-                        if (selectedMethod.VirtualMemberTableIndex >= 0)
-                            selectedMethod = (MethodDeclarationNode)((BaseAccessExpressionNode)memberAccess.InstanceOrType).Type.TypeDeclaration.VirtualFunctionMemberTable[selectedMethod.VirtualMemberTableIndex];
-                    }
+                }
 
                 Classification = ExpressionClassification.Value;
                 type = selectedMethod.Type;

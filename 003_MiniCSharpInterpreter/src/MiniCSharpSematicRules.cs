@@ -152,8 +152,8 @@ namespace MiniCSharpInterpreter {
 		public static int CompareApplicability(IList<FormalParameterNode> first, IList<FormalParameterNode> second, IList<ArgumentNode> arguments) {
 			int firstIsBetter = 0; int secondIsBetter = 0;			
 			for(int i=0; i < arguments.Count && i < first.Count && i < second.Count; i++) {
-				//* compare conversions: from argument[i] to first.Type and second.Type *//
-				int result = CompareConversions(arguments[i].Expression.Type.TypeDeclaration, first[i].Type.TypeDeclaration, second[i].Type.TypeDeclaration);
+				//* compare conversions: from argument[i] to first.Type and second.Type; null has no type of its own *//
+				int result = CompareConversions(arguments[i].Expression is NullLiteralNode ? null : arguments[i].Expression.Type.TypeDeclaration, first[i].Type.TypeDeclaration, second[i].Type.TypeDeclaration);
 				if(result > 0) {
 					firstIsBetter ++;
 				}

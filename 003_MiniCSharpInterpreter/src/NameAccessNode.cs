@@ -56,6 +56,16 @@ namespace MiniCSharpInterpreter
 
         #endregion
 
+        /// <summary>
+        /// base.P calls the base type's implementation of the accessor, as base.M() does.
+        /// </summary>
+        private FunctionMemberNode BaseAccessor(PropertyAccessorDeclarationNode accessor)
+        {
+            if (instanceOrType is BaseAccessExpressionNode && accessor.VirtualMemberTableIndex >= 0)
+                return instanceOrType.Type.TypeDeclaration.VirtualFunctionMemberTable[accessor.VirtualMemberTableIndex];
+            return accessor;
+        }
+
         public override void SetObtainingValue(bool val)
         {
             this.obtainingValue = val;
@@ -436,17 +446,16 @@ namespace MiniCSharpInterpreter
                                         {
                                             PropertyDeclarationNode prop = (PropertyDeclarationNode)this.Declaration;
                                             // Virtual and abstract getters are dispatched through
-                                            // CallVirtual, and all others use a direct Call.
-                                            if (prop.OtherModifiers.Contains(TypeMemberModifier.Virtual)
-                                                || prop.OtherModifiers.Contains(TypeMemberModifier.Abstract))
+                                            // CallVirtual, and all others (and base.P) use a direct Call.
+                                            if ((prop.OtherModifiers.Contains(TypeMemberModifier.Virtual)
+                                                || prop.OtherModifiers.Contains(TypeMemberModifier.Abstract)) && !(instanceOrType is BaseAccessExpressionNode))
                                             {
                                                 instructions.Add(InstructionCode.CallVirtual,
                                                     (FunctionMemberNode)prop.GetAccessor);
                                             }
                                             else
                                             {
-                                                instructions.Add(InstructionCode.Call,
-                                                    (FunctionMemberNode)prop.GetAccessor);
+                                                instructions.Add(InstructionCode.Call, BaseAccessor(prop.GetAccessor));
                                             }
                                         }
                                         break;
@@ -598,17 +607,17 @@ namespace MiniCSharpInterpreter
                     case DeclarationType.Property:
                         {
                             PropertyDeclarationNode prop = (PropertyDeclarationNode)this.Declaration;
-                            // Only Virtual is tested for the setter, so an abstract property's
-                            // setter is called directly.
-                            if (prop.OtherModifiers.Contains(TypeMemberModifier.Virtual))
+                            // Virtual and abstract setters are dispatched through CallVirtual,
+                            // and all others (and base.P) use a direct Call.
+                            if ((prop.OtherModifiers.Contains(TypeMemberModifier.Virtual)
+                                || prop.OtherModifiers.Contains(TypeMemberModifier.Abstract)) && !(instanceOrType is BaseAccessExpressionNode))
                             {
                                 instructions.Add(InstructionCode.CallVirtual,
                                     (FunctionMemberNode)prop.SetAccessor);
                             }
                             else
                             {
-                                instructions.Add(InstructionCode.Call,
-                                    (FunctionMemberNode)prop.SetAccessor);
+                                instructions.Add(InstructionCode.Call, BaseAccessor(prop.SetAccessor));
                             }
                         }
                         break;

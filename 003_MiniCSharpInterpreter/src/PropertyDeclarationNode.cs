@@ -46,6 +46,16 @@ namespace MiniCSharpInterpreter
             base.AnalyzeDeclaration();
             if (Erroneous) return;
 
+            // The property's name joins the class's member names, and no modifier means private,
+            // as for fields and methods.
+            if (!((ClassDeclarationNode)TypeDeclaration).CheckClassMemberName(this))
+            {
+                erroneous = true;
+                return;
+            }
+            if (protectionModifier == TypeMemberModifier.None)
+                protectionModifier = TypeMemberModifier.Private;
+
             // A property must declare at least one of get and set.
             if (getAccessor == null && setAccessor == null)
             {

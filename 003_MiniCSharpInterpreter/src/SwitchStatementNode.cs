@@ -143,10 +143,9 @@ namespace MiniCSharpInterpreter
                                         bool imaVrednosti = false;
                                         foreach (LiteralNode l in odredjenaVrednost)
                                         {
-                                            // Duplicates are found by reference equality of the
-                                            // literal nodes, so this relies on how constant
-                                            // literal nodes are produced.
-                                            if (l == sectionExpression.ConstantValue)
+                                            // Duplicates are found by the literal nodes' Equals,
+                                            // which compares their values.
+                                            if (l.Equals(sectionExpression.ConstantValue))
                                             {
                                                 AddError(CompilerErrorCode.TheLabelAlreadyOccursInSameSwitchSatement, "case " + sectionExpression.ConstantValue + ":");
                                                 imaVrednosti = true;

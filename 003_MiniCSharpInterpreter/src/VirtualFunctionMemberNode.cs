@@ -8,13 +8,14 @@ namespace MiniCSharpInterpreter
     [Serializable]
     class VirtualFunctionMemberNode : FunctionMemberNode
     {
-        private int virtualFunctionMemberTableIndex;
+        private int virtualFunctionMemberTableIndex = -1;
 
         public VirtualFunctionMemberNode(string name, TypeReferenceNode type, DeclarationType declarationType)
             : base(name, type, declarationType) { }
 
         /// <summary>
-        /// Slot in the virtual member table used to find the override at call time.
+        /// Slot in the virtual member table used to find the override at call time; -1 for a
+        /// member that has none.
         /// </summary>
         public int VirtualMemberTableIndex
         {
