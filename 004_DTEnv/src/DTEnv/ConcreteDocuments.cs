@@ -39,6 +39,7 @@ namespace DTEnv
 		public Document Add(Document doc)
 		{
 			documents.Add(doc);
+			doc.Closed += DocumentClosed;
 			OnDocumentAdded(doc);
 
 		

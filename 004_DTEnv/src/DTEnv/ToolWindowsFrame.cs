@@ -293,6 +293,7 @@ namespace DTEnv
                     item.Text = win.Caption;
                 }
             }
+            if (win == this.visibleWindow) this.captionLabel.Text = win.Caption;
         }
 
         #endregion

@@ -208,7 +208,7 @@ namespace MiniCSharpStudio
 						}
 						richTextBox1.AppendText("\n");
 						richTextBox1.SelectionStart = startPosition = richTextBox1.Text.Length;
-						e.Handled = true;
+						e.SuppressKeyPress = true;
 						return;
 					case Keys.Back:
 						// At or before the input start, Backspace would erase program output, so

@@ -253,21 +253,27 @@ namespace MiniCSharpStudio {
     }
 
     private void DoCSharpReference() {
-      try {
-        // The manual is resolved relative to the program directory. Failures from the shell
-        // launch, such as a missing file or no PDF viewer, are rethrown as DTEException carrying
-        // only the message text.
-        Process.Start(Path.Combine(Program.programDirectory, @"help\MiniCSharpReference.pdf"));
-      } catch (Exception e) {
-        throw new DTEException(e.Message);
-      }
+      OpenHelpFile("MiniCSharpReference.pdf");
     }
 
     private void DoUsersManual() {
+      OpenHelpFile("MiniCSharpApplication.pdf");
+    }
+
+    private void OpenHelpFile(string name) {
+      string file = Path.Combine(Path.Combine(Program.programDirectory, "help"), name);
       try {
-        Process.Start(Path.Combine(Program.programDirectory, @"help\MiniCSharpApplication.pdf"));
+        // The manual is resolved relative to the program directory. Mono's shell launch never
+        // reaches its xdg-open handler, so on Unix the viewer is asked for through xdg-open itself.
+        // Failures, such as a missing file or no PDF viewer, are rethrown as DTEException carrying
+        // the message text and the file.
+        if (Environment.OSVersion.Platform == PlatformID.Unix) {
+          Process.Start("xdg-open", "\"" + file + "\"");
+        } else {
+          Process.Start(file);
+        }
       } catch (Exception e) {
-        throw new DTEException(e.Message);
+        throw new DTEException(e.Message + ": " + file);
       }
     }
 
@@ -553,7 +559,7 @@ namespace MiniCSharpStudio {
       fileBar.Controls.AddButton(Actions["NewProject"]);
       fileBar.Controls.AddButton(Actions["OpenProject"]);
       fileBar.Controls.AddButton(Actions["CloseProject"]);
-      fileBar.Controls.AddButton(Actions["Close"]);
+      fileBar.Controls.AddButton(Actions["Close"], "Close Current Document");
       fileBar.Controls.AddButton(Actions["Save"]);
       fileBar.Controls.AddButton(Actions["SaveAll"]);
       fileBar.Controls.AddButton(Actions["Quit"]);
@@ -630,7 +636,6 @@ namespace MiniCSharpStudio {
       Actions.Add("NewProject", "New project", Resources.NewProjectIcon);
       Actions.Add("OpenProject", "Open project", Resources.OpenIcon);
       Actions.Add("CloseProject", "Close project");
-      Actions.Add("Close", "Close Current Document");
       Actions.Add("Save", "Save selected items", Resources.SaveIcon);
       Actions.Add("SaveAll", "Save All", Resources.SaveAllIcon);
       Actions.Add("Quit", "Exit");

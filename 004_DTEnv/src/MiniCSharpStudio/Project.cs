@@ -88,7 +88,7 @@ namespace MiniCSharpStudio
 		public string CommandLineArguments
 		{
 			get { return this.commandLineArguments; }
-			set { this.commandLineArguments = value; }
+			set { this.commandLineArguments = value; this.saved = false; }
 		}
 
 		

@@ -121,6 +121,7 @@ namespace MiniCSharpStudio
         private void DoWork(object sender, DoWorkEventArgs e)
         {
             e.Result = interpreter.Compile((List<CodeFile>)e.Argument);
+            e.Cancel = worker.CancellationPending;
         }
 
         private void ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -153,6 +154,7 @@ namespace MiniCSharpStudio
             if (e.Cancelled)
             {
                 dte.StatusBar.Text = "Build cancelled";
+                ClearBuild();
             }
             else
             {
@@ -161,7 +163,7 @@ namespace MiniCSharpStudio
 
             // If DoWork threw, reading e.Result throws before the check of e.Error below is
             // reached.
-            OnBuildFinished((bool)e.Result);
+            OnBuildFinished(!e.Cancelled && (bool)e.Result);
 
             if (e.Error != null)
             {
