@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Threading;
+using MiniCSharpInterpreter;
 using Xunit;
 
 namespace MiniCSharp.Tests
@@ -87,6 +90,14 @@ namespace MiniCSharp.Tests
             Assert.Contains(errors, e => e.StartsWith("ConstantErrors.mcs(6,17): error MCS0097:"));
             Assert.Contains(errors, e => e.StartsWith("ConstantErrors.mcs(7,18): error MCS0097:"));
             Assert.DoesNotContain(errors, e => e.Contains("MCS0053"));
+        }
+
+        [Fact]
+        public void MissingLibraryIsReportedNotThrown()
+        {
+            MiniCSharpCompiler compiler = new MiniCSharpCompiler();
+            Assert.False(compiler.Compile(new List<CodeFile> { new CodeFile("a.mcs", new StringReader("class A { }")) }, false, "nosuch.dll"));
+            Assert.Contains(compiler.ErrorList, e => e.Code == CompilerErrorCode.LibraryFileCouldNotBeLoaded);
         }
     }
 }
