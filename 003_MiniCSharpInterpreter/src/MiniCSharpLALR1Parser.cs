@@ -668,8 +668,9 @@ namespace MiniCSharpInterpreter {
                                 done = true;
                                 break;
                             }
-                            state = (int)syntacticStack.Pop();
+                            syntacticStack.Pop();
                             semanticStack.Pop();
+                            state = (int)syntacticStack.Peek();
                         }
 
                         // If there is no state on the stack which allows continuing the parse process,
