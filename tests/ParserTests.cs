@@ -121,5 +121,24 @@ namespace MiniCSharpInterpreter.Tests
             Assert.Contains(errors, e => e.Code == CompilerErrorCode.SyntacticErrorOccured &&
                                          e.Position.Line == 7 && e.Position.Column == 17);
         }
+
+        [Fact]
+        public void RecoveryGoesOnFromTheStateThatTakesTheToken()
+        {
+            MiniCSharpCompiler compiler = new MiniCSharpCompiler();
+            compiler.Compile(new List<CodeFile> { new CodeFile("t.mcs", new StringReader(
+                "class P\n" +
+                "{\n" +
+                "    public static void Main(string[] args)\n" +
+                "    {\n" +
+                "        int a = 1;\n" +
+                "        a = a * * 2;\n" +
+                "        a = 3;\n" +
+                "    }\n" +
+                "}\n")) });
+            // one error at the second '*', and none cascading from it
+            CompilerError error = Assert.Single(compiler.ErrorList);
+            Assert.Equal(new Position(6, 17), error.Position);
+        }
     }
 }
