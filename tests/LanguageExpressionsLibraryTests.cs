@@ -55,7 +55,7 @@ namespace MiniCSharp.Tests
                 "12 W World HELLO, WORLD hello, world Hello, World\n" +
                 "1 -1 0 True\n" +
                 "True False True ac pq\n" +
-                "a-7-a True no args |2.5\n" +
+                "a-7-a True no args |2.5<>\n" +
                 "qQzx\n" +
                 "True 255 -300 -42 1234567890123 1.5 0.3 1.10 7 0.333333333333333\n" +
                 "-1 1 0 True True True True False\n" +

@@ -266,11 +266,9 @@ namespace MiniCSharpConsoleInterpet
                             // FileShare.Read lets other processes read the file meanwhile.
                             files.Add(new CodeFile(name, new StreamReader(new FileStream(name, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.Default)));
                         }
-                        // On IO error, report E121
-                        catch (IOException)
+                        // On IO error or missing read permission, report E121
+                        catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
                         {
-                            // Only IOException is turned into E121; other exceptions from opening
-                            // the file are not caught here.
                             interpret.ErrorList.Add(CompilerErrorCode.SourceFileCannotBeOpened, name);
                             fileValid = false;
                         }

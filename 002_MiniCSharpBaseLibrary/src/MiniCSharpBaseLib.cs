@@ -268,8 +268,16 @@ namespace MiniCSharpBaseLibrary
                     args = new string[strs.Length];
                     for (int i = 0; i <args.Length; i++)
                     {
-                        ClassObjectData str = (ClassObjectData)strs[i];
-                        args[i] = ((StringObjectData)str.Fields[0]).Value;
+                        // A null element (a ToString() that returned null) formats as empty text.
+                        if (strs[i] is NullObjectData)
+                        {
+                            args[i] = "";
+                        }
+                        else
+                        {
+                            ClassObjectData str = (ClassObjectData)strs[i];
+                            args[i] = ((StringObjectData)str.Fields[0]).Value;
+                        }
                     }
                 }
 
