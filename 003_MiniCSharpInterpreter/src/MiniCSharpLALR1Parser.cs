@@ -693,7 +693,7 @@ namespace MiniCSharpInterpreter {
             // and nodes created from it point at the place where recovery happened.
             token = new Token(tokenNumber, tokenNames[tokenNumber - 1], null,
                 token.StartPosition, token.EndPosition, false);
-            this.tokenNumber = tokensMapping[token.Number];
+            this.tokenNumber = tokenNumber;
         }
 
         // Add error to the global error list
