@@ -91,7 +91,7 @@ namespace MiniCSharpInterpreter
             Add(CompilerErrorCode.StaticMemberCannotBeAccessedWithInstance, "Static member '{0}' cannot be accessed with an instance reference");
             Add(CompilerErrorCode.APropertyMayNotBePassedAsRefOrOutParameter, "A property may not be passed as an ref or out parameter");
             Add(CompilerErrorCode.AStaticReadonlyFieldCannotBePassed, "A static readonly field cannot be passed out or ref (except in static a constructor)");
-            Add(CompilerErrorCode.AReadonlyFieldCannotBePassed, "A static field cannot be passed out or ref (except in a constructor)");
+            Add(CompilerErrorCode.AReadonlyFieldCannotBePassed, "A readonly field cannot be passed out or ref (except in a constructor)");
             Add(CompilerErrorCode.ARefOrOutParameterMustBeAnLValue, "A ref or out parameter must be an lvalue");
             Add(CompilerErrorCode.CannotApplyIndexing, "Cannot apply indexing with [] to an expression of type '{0}'");
             Add(CompilerErrorCode.WrongNumberOfIndices, "Wrong number of indices inside [], expected '{0}'");
