@@ -99,6 +99,13 @@ namespace MiniCSharpInterpreter.Tests
         }
 
         [Fact]
+        public void ArrayTypeRankCountsEveryComma()
+        {
+            LocalVariableDeclarationNode local = (LocalVariableDeclarationNode)Body("int[,,] a;").Single();
+            Assert.Equal(3, local.Type.RankCount);
+        }
+
+        [Fact]
         public void MissingSemicolonIsReportedAtItsPlaceAndParsingGoesOn()
         {
             MiniCSharpCompiler compiler = new MiniCSharpCompiler();
