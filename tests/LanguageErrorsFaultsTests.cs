@@ -40,6 +40,7 @@ namespace MiniCSharp.Tests
                 "ErrorsMembers.mcs(8,5): error MCS0069: 'ErrorsMembers.Hidden()': virtual or abstract members cannot be private",
                 "ErrorsMembers.mcs(9,5): error MCS0026: 'ErrorsMembers.ErrorsMembers(int)': a static constructor must be parameterless",
                 "ErrorsMembers.mcs(10,9): error MCS0028: 'ErrorsMembers':  member names cannot be the same as their contining type",
+                "ErrorsMembers.mcs(14,5): error MCS0025: Type 'ErrorsMembers' already defines a member called 'Tell' with the same parameters types",
             }, Mcs.Errors("ErrorsMembers.mcs"));
         }
 

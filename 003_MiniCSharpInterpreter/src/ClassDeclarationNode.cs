@@ -130,6 +130,7 @@ namespace MiniCSharpInterpreter
 								return false;
 							}
 						}
+						methodGroup.Methods.Add(method);
 					}
 					break;
 			}

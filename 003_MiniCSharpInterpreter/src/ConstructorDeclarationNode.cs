@@ -34,8 +34,8 @@ namespace MiniCSharpInterpreter
         public ConstructorInitializerNode ConstructorInitializer { get { return constructorInitializer; } }
         
         /// <summary>
-        /// Parameters match when type names agree in order; a plain parameter on this side against
-        /// ref or out on the other also counts as different, but not the reverse.
+        /// Parameters match when type names agree in order; a plain parameter against ref or out
+        /// also counts as different.
         /// </summary>
         public bool HasSameSignatureAs(ConstructorDeclarationNode other)
         {
@@ -46,7 +46,7 @@ namespace MiniCSharpInterpreter
                 FormalParameterNode a = FormalParameters[i];
                 FormalParameterNode b = other.FormalParameters[i];
                 if ((a.Type.Name != b.Type.Name)
-                    || (a.Modifier == ParameterModifier.None && b.Modifier != ParameterModifier.None))
+                    || ((a.Modifier == ParameterModifier.None) != (b.Modifier == ParameterModifier.None)))
                     return false;
             }
             return true;

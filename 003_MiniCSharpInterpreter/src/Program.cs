@@ -218,11 +218,10 @@ namespace MiniCSharpInterpreter
         // same parameter type here.
         if (fpn1.Type.Name != fpn2.Type.Name) return false;
 
-        // Only a plain parameter facing a ref or out one counts as different; ref against out, or
-        // out/ref against plain in this order, does not make the signatures differ, so the result
-        // can depend on which method is the receiver.
-        if (fpn1.Modifier == ParameterModifier.None &&
-          fpn2.Modifier != ParameterModifier.None)
+        // A plain parameter facing a ref or out one counts as different; ref against out does
+        // not make the signatures differ.
+        if ((fpn1.Modifier == ParameterModifier.None) !=
+          (fpn2.Modifier == ParameterModifier.None))
           return false;
       }
 
