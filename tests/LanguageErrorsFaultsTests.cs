@@ -81,10 +81,11 @@ namespace MiniCSharp.Tests
         public void WarningsDoNotStopTheRun()
         {
             string[] errors;
-            Assert.Equal("BA\n", Mcs.Run(new[] { "Warnings.mcs" }, null, out errors));
+            Assert.Equal("BA2\n", Mcs.Run(new[] { "Warnings.mcs" }, null, out errors));
             Assert.Equal(new[]
             {
                 "Warnings.mcs(2,15): warning MCS1001: 'B.Who()' hides inherited member 'A.Who()'. Rename it or override",
+                "Warnings.mcs(2,62): warning MCS1001: 'B.Size' hides inherited member 'A.Size()'. Rename it or override",
                 "Warnings.mcs(5,39): warning MCS1005: Unreachable code detected",
                 "Warnings.mcs(8,13): warning MCS1003: The variable 'declared' is declared but never used",
                 "Warnings.mcs(9,13): warning MCS1002: The variable 'assigned' is assigned but its value is never used",

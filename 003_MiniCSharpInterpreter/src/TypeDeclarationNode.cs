@@ -228,6 +228,7 @@ namespace MiniCSharpInterpreter
                                 // that methods with different signatures overload and are all
                                 // kept.
                                 if (n.DeclarationType != DeclarationType.Method
+                                    || m.DeclarationType != DeclarationType.Method
                                     || ((MethodDeclarationNode)n).HasSameSignatureAs((MethodDeclarationNode)m))
                                 {
                                     add = false;
