@@ -132,7 +132,7 @@ namespace MiniCSharpInterpreter
                 // access from that constructor does not re-enter initialization.
                 StaticFieldAreas.Add(typeNode, datas);
 
-                if (classNode.StaticFieldsCount > 0)
+                if (classNode.StaticFieldsCount > 0 || classNode.GetStaticConstructor() != null)
                 {
                     foreach (FieldDeclarationNode field in classNode.Fields)
                     {
