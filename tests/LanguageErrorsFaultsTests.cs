@@ -42,6 +42,11 @@ namespace MiniCSharp.Tests
                 "ErrorsMembers.mcs(10,9): error MCS0028: 'ErrorsMembers':  member names cannot be the same as their contining type",
                 "ErrorsMembers.mcs(14,5): error MCS0025: Type 'ErrorsMembers' already defines a member called 'Tell' with the same parameters types",
             }, Mcs.Errors("ErrorsMembers.mcs"));
+            Assert.Equal(new[]
+            {
+                "ErrorsModifiers.mcs(3,23): error MCS0018: Duplicite 'public' modifier",
+                "ErrorsModifiers.mcs(4,19): error MCS0018: Duplicite 'static' modifier",
+            }, Mcs.Errors("ErrorsModifiers.mcs"));
         }
 
         [Fact]
