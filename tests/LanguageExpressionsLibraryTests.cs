@@ -23,7 +23,7 @@ namespace MiniCSharp.Tests
                 "-17 5 False -18 -10000000001 -1.25 -10.5 1 21 20 136 -5 1250000000 0\n" +
                 "False True False True False True False True\n" +
                 "False True False calls=4\n" +
-                "28 8 3 abc5 4\n" +
+                "28 8 3 4 abc5 4\n" +
                 "18 xy 3 2 5.5\n" +
                 "7 5 7 7 5 10 12 0 -2 1 3 5.5 5.5 2.5 1.5 b 8\n" +
                 "big 2.5 high\n" +
