@@ -28,7 +28,7 @@ namespace MiniCSharp.Tests
                 "7 5 7 7 5 10 12 0 -2 1 3 5.5 5.5 2.5 1.5 b 8\n" +
                 "big 2.5 high\n" +
                 "3 -1 44 9464 -2 1.25 1.5 C 122 191 -64771072\n" +
-                "Rex True False True False True Dog Rex Animal Cat 5 True\n" +
+                "Rex True False True False True Dog Rex Animal Cat 5 True 2\n" +
                 "3 8 6.5 two1c4 6 23 84 5 46\n" +
                 "H o5 True Hello12 3Hello HellocTrue2.5 |x42yz42\n" +
                 "1099511627776 Hi there 10.0 5 8 1024 Infinity 98 b\n" +

@@ -575,11 +575,15 @@ namespace MiniCSharpInterpreter
 
             ArrayDeclarationNode fromArray = from as ArrayDeclarationNode, toArray = to as ArrayDeclarationNode;
 
-            // Covariant array conversions keep the same reference and emit nothing.
+            // Covariant array conversions keep the same reference and emit nothing; array
+            // downcasts are checked at run time with CastClass.
             if (fromArray != null && toArray != null && fromArray.Rank == toArray.Rank
-                && fromArray.ElementType.TypeDeclaration.IsReferenceType && toArray.ElementType.TypeDeclaration.IsReferenceType
-                && CanImplicitlyConvert(fromArray.ElementType.TypeDeclaration, toArray.ElementType.TypeDeclaration) != ConversionType.NotPossible)
+                && fromArray.ElementType.TypeDeclaration.IsReferenceType && toArray.ElementType.TypeDeclaration.IsReferenceType)
+            {
+                if (CanImplicitlyConvert(fromArray.ElementType.TypeDeclaration, toArray.ElementType.TypeDeclaration) == ConversionType.NotPossible)
+                    instructions.Add(InstructionCode.CastClass, to);
                 return;
+            }
 
             // Enums are treated as int from here on, so enum conversions become plain int
             // conversions.
