@@ -44,9 +44,8 @@ namespace MiniCSharpInterpreter {
 
         case InstructionCode.BranchIfNotZeroOrNull:
           obj = env.PopEvalStack();
-          // Null is not tested separately here, so whether a null value jumps depends on its
-          // Equals against the Int8 zero.
-          if (!obj.Equals(new Int8ObjectData(0))) {
+          // Jumps unless the value is null or zero, the opposite of BranchIfZeroOrNull.
+          if (!(obj is NullObjectData) && !obj.Equals(new Int8ObjectData(0))) {
             env.InstructionPointer = label.Location;
           } else {
             env.InstructionPointer++;
