@@ -62,12 +62,16 @@ namespace MiniCSharp.Tests
         {
             ProjectItem item = NewProjectWithFile("");
             item.Open();
+            // A document window is active, so the tool window actions are not offered.
+            Assert.Same(item.Document, dte.ActiveDocument);
+            Assert.False(dte.Actions["FloatTool"].IsAvailable);
             item.Document.Text = "class P { }";
             dte.Actions["SaveAll"].Raise();
             Assert.Equal("class P { }", File.ReadAllText(item.FileName));
 
             dte.Actions["Close"].Raise();
             Assert.Null(item.Document);
+            Assert.Null(dte.ActiveDocument);
             Assert.Equal(0, dte.Documents.Count);
             // A closed document is no longer saved over the file.
             File.WriteAllText(item.FileName, "edited");

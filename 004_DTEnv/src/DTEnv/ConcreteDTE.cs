@@ -110,9 +110,10 @@ namespace DTEnv
 
           activeWindow = win;
 
-          // The hide and dock actions are offered only while a tool window is active.
+          // The hide, float and dock actions are offered only while a tool window is active.
           bool isTool = activeWindow != null && activeWindow is ToolWindow;
           this.Actions["HideTool"].IsAvailable = isTool;
+          this.Actions["FloatTool"].IsAvailable = isTool;
           this.Actions["DockToolLeft"].IsAvailable = isTool;
           this.Actions["DockToolRight"].IsAvailable = isTool;
           this.Actions["DockToolTop"].IsAvailable = isTool;
@@ -221,7 +222,8 @@ namespace DTEnv
           if (ActiveWindow is ToolWindow)
             ActiveWindow.Close(SaveChanges.No);
           break;
-        // These cases cast without a check and throw when the active window is not a tool window.
+        // These cases cast without a check; their actions are offered only while a tool window is
+        // active.
         case "FloatTool" :
         {
           ToolWindow tool = (ToolWindow)ActiveWindow;
@@ -327,6 +329,13 @@ namespace DTEnv
     void DocumentAdded(Document doc)
     {
       doc.Closing += new DocumentClosingEventHandler(DocumentClosing);
+      doc.Closed += new DocumentEventHandler(DocumentClosed);
+    }
+
+    void DocumentClosed(Document doc)
+    {
+      if (doc == activeDocument)
+        activeDocument = null;
     }
 
     /// <summary>
