@@ -30,9 +30,6 @@ namespace DTEnv
             this.type = ActionBarControlType.Popup;
         }
 
-        /// <summary>
-        /// Assumes action is not null: the Image line after the null check still dereferences it.
-        /// </summary>
         public ConcreteMenuBarItem(ToolStrip owner, ConcreteAction action, string caption)
         {
             this.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
@@ -43,7 +40,7 @@ namespace DTEnv
                 action.PropertyChanged+=new EventHandler(ActionPropertyChanged);
                 this.id = action.Id;
             }
-            this.Image = action.Image;
+            this.Image = action != null ? action.Image : null;
             this.ImageTransparentColor = Color.Magenta;
             this.customCaption = caption;
             base.Text = this.Text;

@@ -23,7 +23,7 @@ namespace DTEnv
       }
       // Magenta pixels in the image are drawn as transparent.
       ImageTransparentColor = System.Drawing.Color.Magenta;
-      Image = action.Image;
+      Image = action != null ? action.Image : null;
       customCaption = caption;
       Click += new EventHandler(ConcreteNormalBarButtonClick);
     }
