@@ -144,7 +144,10 @@ namespace MiniCSharpStudio
       foreach (TreeNode node in projectNode.Nodes)
       {
         if ((object)node.Tag == sender)
+        {
           node.Remove();
+          break;
+        }
       }
     }
 
