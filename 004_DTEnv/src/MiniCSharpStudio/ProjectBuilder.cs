@@ -161,12 +161,12 @@ namespace MiniCSharpStudio
                 dte.StatusBar.Text = "Build completed";
             }
 
-            // If DoWork threw, reading e.Result throws before the check of e.Error below is
-            // reached.
-            OnBuildFinished(!e.Cancelled && (bool)e.Result);
+            // e.Result is read only when DoWork neither was cancelled nor threw.
+            OnBuildFinished(!e.Cancelled && e.Error == null && (bool)e.Result);
 
             if (e.Error != null)
             {
+                lastBuildTime = DateTime.MinValue;
                 throw e.Error;
             }
         }

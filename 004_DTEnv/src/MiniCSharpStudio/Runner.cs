@@ -192,7 +192,9 @@ namespace MiniCSharpStudio
     /// </summary>
     void WorkerDoWork(object sender, DoWorkEventArgs e)
     {
-      Thread.CurrentThread.Name = "Running App Thread";
+      // A pooled thread keeps the name from an earlier run, and a name can be set only once.
+      if (Thread.CurrentThread.Name == null)
+        Thread.CurrentThread.Name = "Running App Thread";
       workerThread = Thread.CurrentThread;
 
       // The argument array is the one handed to RunWorkerAsync in StartApp.
