@@ -36,14 +36,12 @@ namespace DTEnv
       name = System.IO.Path.GetFileName(file);
       // Name and directory are stored apart, and FullName rejoins them with the directory
       // separator.
-      path = System.IO.Path.GetDirectoryName(file);
+      path = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(file));
       
       // Encoding.Default is the system ANSI code page; Save writes with the same encoding so the
       // text round-trips.
-      StreamReader reader = new StreamReader(file,System.Text.Encoding.Default);
-
-      text = reader.ReadToEnd();
-      reader.Close();
+      using (StreamReader reader = new StreamReader(file,System.Text.Encoding.Default))
+        text = reader.ReadToEnd();
 
       //set saved to true.
       Saved = true;
@@ -186,27 +184,30 @@ namespace DTEnv
 
           
 
-        StreamWriter writer = new StreamWriter(FullName,false,Encoding.Default);
+        using (StreamWriter writer = new StreamWriter(FullName,false,Encoding.Default))
+        {
+          //This is some crazt string garbage since the environment uses one kind of new line
+          //but it needs to be enterpretted as another...
+
+          StringBuilder buffer = new StringBuilder(this.text);
+          // The order matters: collapsing CRLF to LF first keeps the second pass from turning CRLF
+          // into CR CR LF. Example: a CRLF b LF c becomes a CRLF b CRLF c; a lone CR is left as it
+          // is.
+          buffer.Replace("\r\n","\n"); //pick one
+          buffer.Replace("\n","\r\n"); //and the other
+
+          // The field is written directly, bypassing the Text setter, so the normalisation itself
+          // does not clear Saved.
+          this.text = buffer.ToString();
         
-        //This is some crazt string garbage since the environment uses one kind of new line
-        //but it needs to be enterpretted as another...
-
-        StringBuilder buffer = new StringBuilder(this.text);
-        // The order matters: collapsing CRLF to LF first keeps the second pass from turning CRLF
-        // into CR CR LF. Example: a CRLF b LF c becomes a CRLF b CRLF c; a lone CR is left as it
-        // is.
-        buffer.Replace("\r\n","\n"); //pick one
-        buffer.Replace("\n","\r\n"); //and the other
-
-        // The field is written directly, bypassing the Text setter, so the normalisation itself
-        // does not clear Saved.
-        this.text = buffer.ToString();
-        
-        writer.Write(text);
-
-        writer.Close();
+          writer.Write(text);
+        }
       }
       catch (IOException)
+      {
+        return false;
+      }
+      catch (UnauthorizedAccessException)
       {
         //mabey we don't have permision?
         return false;
