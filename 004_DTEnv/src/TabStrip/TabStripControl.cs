@@ -413,6 +413,7 @@ namespace TabStrip
 			BackButtonOver = backButtonBounds.Contains(e.X, e.Y) && !forwardButtonPressed && !closeButtonPressed;
 			ForwardButtonOver = forwardButtonBounds.Contains(e.X, e.Y) && !backButtonPressed && !closeButtonPressed;
 			CloseButtonOver = closeButtonBounds.Contains(e.X, e.Y) && !forwardButtonPressed && !backButtonPressed;
+			base.OnMouseMove(e);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
@@ -490,6 +491,7 @@ namespace TabStrip
 			forwardButtonBounds = new Rectangle(Width - 32, 4, 14, 15);
 			backButtonBounds = new Rectangle(Width - 46, 4, 14, 15);
 			Invalidate();
+			base.OnResize(e);
 		}
 
 		private void RecalcutateBounds(Graphics g)
@@ -578,11 +580,15 @@ namespace TabStrip
 					g.DrawLine(upperLeftBorder, bounds.Left, bounds.Top + 2, bounds.Right, bounds.Top + 2);
 					g.DrawLine(bottomRightBorder, bounds.Right, bounds.Top + 3, bounds.Right, bounds.Bottom - 1);
 				}
+				fillBrush.Dispose();
+				upperLeftBorder.Dispose();
+				bottomRightBorder.Dispose();
 			}
 			else
 			{
 				Pen separatorPen = new Pen(SeparatorColor);
 				g.DrawLine(separatorPen, bounds.Right + 1, bounds.Top + 4, bounds.Right + 1, bounds.Bottom - 3);
+				separatorPen.Dispose();
 			}
 
 
@@ -617,9 +623,9 @@ namespace TabStrip
 				case TabDisplayStyle.ImageAfterText:
 					if (imageIndex >= 0 && imageIndex < imageList.Images.Count)
 					{
-						// The image is drawn from bounds.Right - 4, so it begins near the right
-						// edge of the tab rather than inside its reserved space.
-						imageList.Draw(g, bounds.Right - 4, bounds.Y + 2, item.ImageIndex);
+						// The image fills the space reserved after the text, 4 pixels from the right
+						// edge.
+						imageList.Draw(g, bounds.Right - imageWidth - 4, bounds.Y + 2, item.ImageIndex);
 					}
 
 
@@ -627,14 +633,18 @@ namespace TabStrip
 					g.DrawString(item.Text, Font, textBrush, rc2, strfmt);
 					break;
 			}
+			textBrush.Dispose();
 		}
 
 		private void DrawButtonsArea(Graphics g)
 		{
 			Brush eraseBrush = new SolidBrush(BackColor);
 			g.FillRectangle(eraseBrush, Width - buttonAreaWidth, 0, buttonAreaWidth, Height - 1);
+			eraseBrush.Dispose();
 
-			g.DrawLine(new Pen(TabBorderLightColor), Width - buttonAreaWidth, Height - 1, Width, Height);
+			Pen borderPen = new Pen(TabBorderLightColor);
+			g.DrawLine(borderPen, Width - buttonAreaWidth, Height - 1, Width, Height);
+			borderPen.Dispose();
 			DrawButton(1, g);
 			DrawButton(2, g);
 			DrawButton(3, g);
@@ -663,6 +673,7 @@ namespace TabStrip
 					{
 						Brush b1 = new SolidBrush(TabBorderDarkColor);
 						g.FillPolygon(b1, pts1);
+						b1.Dispose();
 					}
 					break;
 
@@ -678,6 +689,7 @@ namespace TabStrip
 					{
 						Brush b2 = new SolidBrush(TabBorderDarkColor);
 						g.FillPolygon(b2, pts2);
+						b2.Dispose();
 					}
 					break;
 
@@ -715,8 +727,11 @@ namespace TabStrip
 					g.DrawLine(upperLeftPen, bounds.Left + 1, bounds.Top, bounds.Right - 1, bounds.Top);
 					g.DrawLine(bottomRightPen, bounds.Left + 1, bounds.Bottom - 1, bounds.Right - 1, bounds.Bottom - 1);
 					g.DrawLine(bottomRightPen, bounds.Right - 1, bounds.Top + 1, bounds.Right - 1, bounds.Bottom - 1);
+					upperLeftPen.Dispose();
+					bottomRightPen.Dispose();
 				}
 			}
+			arrowPen.Dispose();
 		}
 
 	}
