@@ -126,7 +126,10 @@ namespace TabStrip
 		public void Clear()
 		{
 			for(int i = 0; i < count; ++i)
+			{
+				items[i].TextChanged -= new EventHandler(ItemTextChanged);
 				items[i] = null;
+			}
 			count = 0;
 
       // Slots are nulled but capacity is kept, and the selection is reset to none.
@@ -197,6 +200,7 @@ namespace TabStrip
 
 			// Insert the new item
 			items[i] = item;
+			item.TextChanged += new EventHandler(ItemTextChanged);
 			
 			// Increment item count
 			count++;
@@ -236,6 +240,7 @@ namespace TabStrip
 			{
 				if(items[index] == item)
 				{
+					item.TextChanged -= new EventHandler(ItemTextChanged);
 					// Found it, now shift all of the items down
 					for(; index<count-1; ++index )
 					{
@@ -268,6 +273,7 @@ namespace TabStrip
       // Check bounds
       if (index < 0 || index >= count)
         return;
+      items[index].TextChanged -= new EventHandler(ItemTextChanged);
 
       // Found it, shift all the items down
       while (index < count - 1)
