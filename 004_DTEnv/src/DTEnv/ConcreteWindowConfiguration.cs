@@ -109,8 +109,8 @@ namespace DTEnv
                 }
             }
 
-            // Tool window settings are appended without clearing first, so repeated Update calls
-            // accumulate entries and Apply replays them in order.
+            // Tool window settings are rebuilt from scratch as well.
+            toolWindowSettings.Clear();
             foreach (Window item in dte.Windows)
             {
                 ToolWindow toolWindow = item as ToolWindow;

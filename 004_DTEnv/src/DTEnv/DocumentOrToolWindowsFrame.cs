@@ -89,6 +89,7 @@ namespace DTEnv
 
 			if (!base.RemoveWindow(win))
 			{
+				this.selecting = false;
 				return false;
 			}
 
@@ -179,7 +180,7 @@ namespace DTEnv
 			// The border is drawn only while at least one window is hosted.
 			if (this.windows.Count > 0)
 			{
-				e.Graphics.DrawRectangle(new Pen(SystemColors.ControlDark), 0, 0, this.Width - 1, this.Height - 1);
+				e.Graphics.DrawRectangle(SystemPens.ControlDark, 0, 0, this.Width - 1, this.Height - 1);
 			}
 		}
 

@@ -166,6 +166,7 @@ namespace DTEnv
                 // Unhook first, so the win.Close below does not call back into ToolWindowClosed
                 // and close this form a second time while it is already closing.
                 win.Closed -= new WindowEventHandler(ToolWindowClosed);
+                win.CaptionChanged -= new WindowEventHandler(ToolWindowCaptionChanged);
                 
                 win.Close(SaveChanges.Prompt);
 
@@ -189,6 +190,7 @@ namespace DTEnv
                 SystemColors.ActiveCaption, SystemColors.GradientActiveCaption, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
 
             e.Graphics.FillRectangle(backBrush, captionRect);
+            backBrush.Dispose();
 
         }
 

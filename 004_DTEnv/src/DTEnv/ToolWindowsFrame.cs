@@ -214,7 +214,10 @@ namespace DTEnv
             selecting = true;
             int index = windows.IndexOf(win);
             if (!base.RemoveWindow(win))
+            {
+                selecting = false;
                 return false;
+            }
             win.CaptionChanged-=new WindowEventHandler(WindowCaptionChanged);
             win.Control.Enter-=new EventHandler(DoControlEnter);
             this.panel1.Controls.Remove(win.Control);
