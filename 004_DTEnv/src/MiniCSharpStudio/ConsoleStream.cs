@@ -25,6 +25,7 @@ namespace MiniCSharpStudio
         private long length;
         private string name;
         private bool readWaiting;
+        private bool ended;
         private object o = new object();
 
         public ConsoleStream(string name)
@@ -85,7 +86,7 @@ namespace MiniCSharpStudio
         {
             this.operationSem.WaitOne();
             // The lock is released before waiting so a writer can get in and signal sem.
-            if (this.length == this.lastreadPosition)
+            if (this.length == this.lastreadPosition && !this.ended)
             {
                 this.readWaiting = true;
                 this.operationSem.Release();
@@ -139,11 +140,13 @@ namespace MiniCSharpStudio
         }
 
         /// <summary>
-        /// Wakes a waiting reader without adding data, so its Read returns 0.
+        /// Wakes a waiting reader without adding data, so its Read returns 0; a later Read that
+        /// finds no unread data returns 0 without waiting.
         /// </summary>
         public void EndStream()
         {
             this.operationSem.WaitOne();
+            this.ended = true;
             bool wasAtTheEndPosition = this.length == this.lastreadPosition;
             if (readWaiting)
                 if (wasAtTheEndPosition)

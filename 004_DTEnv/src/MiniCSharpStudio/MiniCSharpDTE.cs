@@ -444,7 +444,7 @@ namespace MiniCSharpStudio {
     private void DoAddExistingProjectItem() {
       openFileDialog.Filter = "Mini C# Files|*.mcs|All files|*.*";
       openFileDialog.AddExtension = true;
-      openFileDialog.DefaultExt = "mcsproj";
+      openFileDialog.DefaultExt = "mcs";
       openFileDialog.Multiselect = true;
       openFileDialog.Title = "Add existing item";
       DialogResult res = openFileDialog.ShowDialog();
