@@ -60,7 +60,8 @@ namespace MiniCSharp.Tests
                 "b big\n" +
                 "9 3 18 2 0\n" +
                 "huge positive zero negative\n" +
-                "printed\n",
+                "printed\n" +
+                "flow 1 none\n",
                 Mcs.Output("Statements.mcs"));
         }
     }

@@ -64,7 +64,8 @@ namespace MiniCSharp.Tests
 
         /// <summary>
         /// Constructor initializers (an erroneous one used to reach code generation: internal
-        /// compiler error), return, definite assignment, break and duplicate case labels.
+        /// compiler error), return, definite assignment (also through &amp;&amp;, || and ?:),
+        /// break and duplicate case labels.
         /// </summary>
         [Fact]
         public void FlowErrors()
@@ -79,6 +80,9 @@ namespace MiniCSharp.Tests
                 "ErrorsFlow.mcs(22,20): error MCS0063: No enclosing loop out of which to break or continue",
                 "ErrorsFlow.mcs(23,9): error MCS0059: The label 'case 1:' already occurs in this switch statement",
                 "ErrorsFlow.mcs(24,9): error MCS0064: Since 'ErrorsFlow.Main(string[])' returns void, a return keyword must not be followed by an object expression",
+                "ErrorsFlow.mcs(29,35): error MCS0062: Use of unassigned local variable 'x'",
+                "ErrorsFlow.mcs(30,38): error MCS0062: Use of unassigned local variable 'y'",
+                "ErrorsFlow.mcs(32,24): error MCS0062: Use of unassigned local variable 'z'",
             }, Mcs.Errors("ErrorsFlow.mcs"));
         }
 

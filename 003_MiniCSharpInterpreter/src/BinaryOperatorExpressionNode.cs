@@ -96,14 +96,13 @@ namespace MiniCSharpInterpreter
 
                     // Before the right operand is analysed, it only runs when the left operand did
                     // not short-circuit. For && that means the left was true, so a variable counts
-                    // as assigned if it was assigned outright or assigned-after-true. The ternary
-                    // gives AssignedAfterFalse for && and so matches the wrong one for the
-                    // right-hand pass.
+                    // as assigned if it was assigned outright or assigned-after-true; for || the
+                    // left was false, so assigned-after-false counts.
                     foreach (ILocalDeclaration item in containingFunctionMember.LocalDeclarations)
                     {
                         short_circuit_assignment =
                         (expressionOperator == BinaryExpressionOperator.ConditionalAnd) ?
-                        DefiniteAssignmentState.AssignedAfterFalse : DefiniteAssignmentState.AssignedAfterTrue;
+                        DefiniteAssignmentState.AssignedAfterTrue : DefiniteAssignmentState.AssignedAfterFalse;
                         leftAssignment.Add(item.DefiniteAssignmentState);
 
                         if (item.DefiniteAssignmentState == DefiniteAssignmentState.Assigned ||

@@ -71,7 +71,7 @@ namespace MiniCSharpInterpreter {
 					// now keeps the state after the true branch.
 					containingFunction.LocalDeclarations[i].DefiniteAssignmentState = before[i];
 					before[i] = tmp;
-					if (containingFunction.LocalDeclarations[i].DefiniteAssignmentState == DefiniteAssignmentState.AssignedAfterTrue) {
+					if (containingFunction.LocalDeclarations[i].DefiniteAssignmentState == DefiniteAssignmentState.AssignedAfterFalse) {
 						containingFunction.LocalDeclarations[i].DefiniteAssignmentState = DefiniteAssignmentState.Assigned;
 					}
 				}

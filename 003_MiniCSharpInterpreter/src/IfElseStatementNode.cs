@@ -122,11 +122,19 @@ namespace MiniCSharpInterpreter
 			//Analyze the true statement.
 			if (!constantTrue)
 			{
-				// If the condition may be false and there is an else branch, the state at the
-				// point of entry counts toward the end point.
-				if (falseStatement != null)
+				// If the condition may be false and there is no else branch, the state at the
+				// point of entry, where the condition was false, counts toward the end point.
+				if (falseStatement == null)
 				{
+					foreach (ILocalDeclaration local in assignedAfterFalse)
+					{
+						local.DefiniteAssignmentState = DefiniteAssignmentState.Assigned;
+					}
 					AddUnassignedVariablesAtEndPoint(containingMember.LocalDeclarations);
+					foreach (ILocalDeclaration local in assignedAfterFalse)
+					{
+						local.DefiniteAssignmentState = DefiniteAssignmentState.AssignedAfterFalse;
+					}
 				}
 			}
 			foreach (ILocalDeclaration local in assignedAfterTrue)
@@ -142,7 +150,11 @@ namespace MiniCSharpInterpreter
 			}
 			trueStatement.AnalyzeExecutableCode(containingMember, containingDeclarationSpace,
 				iterationStatement, breakableStatement);
-			AddUnassignedVariablesAtEndPoint(containingMember.LocalDeclarations);
+			// A true branch that cannot complete, such as one that returns, adds nothing.
+			if (trueStatement.EndPointReachable)
+			{
+				AddUnassignedVariablesAtEndPoint(containingMember.LocalDeclarations);
+			}
 			// Restores the states from the snapshot so the false branch starts from the state
 			// before the if rather than the state after the true branch.
 			foreach (ILocalDeclaration local in assignedAfterTrue)
