@@ -65,7 +65,7 @@ namespace MiniCSharp.Tests
         /// <summary>
         /// Constructor initializers (an erroneous one used to reach code generation: internal
         /// compiler error), return, definite assignment (also through &amp;&amp;, || and ?:),
-        /// break and duplicate case labels.
+        /// break, duplicate case labels and a condition that is not bool.
         /// </summary>
         [Fact]
         public void FlowErrors()
@@ -83,6 +83,7 @@ namespace MiniCSharp.Tests
                 "ErrorsFlow.mcs(29,35): error MCS0062: Use of unassigned local variable 'x'",
                 "ErrorsFlow.mcs(30,38): error MCS0062: Use of unassigned local variable 'y'",
                 "ErrorsFlow.mcs(32,24): error MCS0062: Use of unassigned local variable 'z'",
+                "ErrorsFlow.mcs(33,16): error MCS0020: Cannot implicitly convert type 'int' to type 'bool'",
             }, Mcs.Errors("ErrorsFlow.mcs"));
         }
 
