@@ -61,7 +61,8 @@ namespace MiniCSharp.Tests
                 "9 3 18 2 0\n" +
                 "huge positive zero negative\n" +
                 "printed\n" +
-                "flow 1 none\n",
+                "flow 1 none\n" +
+                "always after\n",
                 Mcs.Output("Statements.mcs"));
         }
     }

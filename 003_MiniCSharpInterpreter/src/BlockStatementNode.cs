@@ -26,9 +26,9 @@ namespace MiniCSharpInterpreter {
 
 			base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace, iterationStatement, breakableStatement);
 
-			// An empty block completes normally whenever it is entered.
+			// An empty block completes normally whenever it is reached.
 			if (statements.Count == 0) {
-				endPointReachable = true;
+				endPointReachable = reachable;
 				return;
 			}
 			

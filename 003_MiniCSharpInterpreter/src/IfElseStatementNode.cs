@@ -190,10 +190,10 @@ namespace MiniCSharpInterpreter
 				}
 			}
 			CorrectVariablesAssignmentState();
-			// With an else, the end is reachable if either branch can finish; without one, it is
-			// reachable unless the condition is always true.
+			// With an else, the end is reachable if either branch can finish; without one, also
+			// when the condition can be false.
 			endPointReachable = (falseStatement != null) ? trueStatement.EndPointReachable ||
-				falseStatement.EndPointReachable : (reachable && !constantTrue);
+				falseStatement.EndPointReachable : trueStatement.EndPointReachable || (reachable && !constantTrue);
 		}
 
 		public override void GenerateInstructions(InstructionSequence instructions)
