@@ -62,7 +62,8 @@ namespace MiniCSharp.Tests
                 "huge positive zero negative\n" +
                 "printed\n" +
                 "flow 1 none\n" +
-                "always after\n",
+                "always after\n" +
+                "constants True\n",
                 Mcs.Output("Statements.mcs"));
         }
     }

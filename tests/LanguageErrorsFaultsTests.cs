@@ -65,7 +65,8 @@ namespace MiniCSharp.Tests
         /// <summary>
         /// Constructor initializers (an erroneous one used to reach code generation: internal
         /// compiler error), return, definite assignment (also through &amp;&amp;, || and ?:),
-        /// break, duplicate case labels and a condition that is not bool.
+        /// break, duplicate case labels, a condition that is not bool, and constants of type object
+        /// initialized with a string.
         /// </summary>
         [Fact]
         public void FlowErrors()
@@ -84,6 +85,9 @@ namespace MiniCSharp.Tests
                 "ErrorsFlow.mcs(30,38): error MCS0062: Use of unassigned local variable 'y'",
                 "ErrorsFlow.mcs(32,24): error MCS0062: Use of unassigned local variable 'z'",
                 "ErrorsFlow.mcs(33,16): error MCS0020: Cannot implicitly convert type 'int' to type 'bool'",
+                "ErrorsFlow.mcs(34,22): error MCS0095: The expression being assigned to 'word' must be constant",
+                "ErrorsFlow.mcs(34,22): warning MCS1002: The variable 'word' is assigned but its value is never used",
+                "ErrorsFlow.mcs(36,25): error MCS0095: The expression being assigned to 'ErrorsFlow.text' must be constant",
             }, Mcs.Errors("ErrorsFlow.mcs"));
         }
 

@@ -107,7 +107,7 @@ namespace MiniCSharpInterpreter
                         && convType != ConversionType.Enumeration
 						&& convType != ConversionType.ConstantExpression
 						&& convType == ConversionType.Reference
-						&& ValueExpression.ConstantValue is NullLiteralNode)
+						&& !(ValueExpression.ConstantValue is NullLiteralNode))
 					{
 						this.AddError(valueExpression.Position, CompilerErrorCode.TheExpressionAssignedToConstantMustBeConstant, this);
 					}

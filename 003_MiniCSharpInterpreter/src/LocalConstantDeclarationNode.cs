@@ -30,8 +30,8 @@ namespace MiniCSharpInterpreter
                 return;
             }
 
-            // A null constant is rejected when the conversion is a reference conversion.
-            if (convType == ConversionType.Reference && (valueExpression.ConstantValue is NullLiteralNode))
+            // Through a reference conversion only null is a constant.
+            if (convType == ConversionType.Reference && !(valueExpression.ConstantValue is NullLiteralNode))
             {
                 AddError(CompilerErrorCode.TheExpressionAssignedToConstantMustBeConstant, this);
                 return;
