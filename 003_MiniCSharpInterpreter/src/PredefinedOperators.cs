@@ -547,38 +547,48 @@ namespace MiniCSharpInterpreter
 		}
 		
 		/// <summary>
+		/// True when either operand is a float or double NaN, which no comparison but != holds for.
+		/// </summary>
+		static bool Unordered(LiteralNode p1, LiteralNode p2)
+		{
+			object v1 = p1.ValueAsObject, v2 = p2.ValueAsObject;
+			return v1 is double && double.IsNaN((double)v1) || v2 is double && double.IsNaN((double)v2) ||
+				v1 is float && float.IsNaN((float)v1) || v2 is float && float.IsNaN((float)v2);
+		}
+		
+		/// <summary>
 		/// Equality is folded as "compares to zero" rather than with ==. For strings this gives the
 		/// culture-aware comparison of Comparer.Default.
 		/// </summary>
 		static LiteralNode Equality(LiteralNode p1, LiteralNode p2)
 		{
-			return new BoolLiteralNode(Compare(p1, p2) == 0);
+			return new BoolLiteralNode(!Unordered(p1, p2) && Compare(p1, p2) == 0);
 		}
 		
 		static LiteralNode NonEquality(LiteralNode p1, LiteralNode p2)
 		{
-			return new BoolLiteralNode(Compare(p1, p2) != 0);
+			return new BoolLiteralNode(Unordered(p1, p2) || Compare(p1, p2) != 0);
 		}
 		
 		static LiteralNode LessThan(LiteralNode p1, LiteralNode p2)
 		{
-			return new BoolLiteralNode(Compare(p1, p2) < 0);
+			return new BoolLiteralNode(!Unordered(p1, p2) && Compare(p1, p2) < 0);
 		}
 		
 		static LiteralNode LessOrEqualThan(LiteralNode p1, LiteralNode p2)
 		{
-			return new BoolLiteralNode(Compare(p1, p2) <= 0);
+			return new BoolLiteralNode(!Unordered(p1, p2) && Compare(p1, p2) <= 0);
 		}
 		
 		
 		static LiteralNode GreaterThan(LiteralNode p1, LiteralNode p2)
 		{
-			return new BoolLiteralNode(Compare(p1, p2) > 0);
+			return new BoolLiteralNode(!Unordered(p1, p2) && Compare(p1, p2) > 0);
 		}
 		
 		static LiteralNode GreaterOrEqualThan(LiteralNode p1, LiteralNode p2)
 		{
-			return new BoolLiteralNode(Compare(p1, p2) >= 0);
+			return new BoolLiteralNode(!Unordered(p1, p2) && Compare(p1, p2) >= 0);
 		}
 		
 		/// <summary>
