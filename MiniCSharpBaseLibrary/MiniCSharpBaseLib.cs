@@ -20,7 +20,7 @@ namespace MiniCSharpBaseLibrary
 
         public MiniCSharpBaseLib()
         {
-            // The serialized declarations of src/BaseLibrary.mcs, embedded at build time.
+            // The serialized declarations of BaseLibrary.mcs, embedded at build time.
             using (Stream resource = typeof(MiniCSharpBaseLib).Assembly.GetManifestResourceStream("mcsbaselib.bin"))
             {
                 bytes = new BinaryReader(resource).ReadBytes((int)resource.Length);
