@@ -1,5 +1,5 @@
 /*
- * LALR(1) grammar of MiniC#, the source of the tables in ../src/MiniCSharpLALR1Parser.cs.
+ * LALR(1) grammar of MiniC#, the source of the tables in ../MiniCSharpLALR1Parser.cs.
  *
  * Rule N of this file is case N of MiniCSharpLALR1Parser.GetAttributeForRule: one rule per
  * line, "lhs : rhs ;", in case order (gentables.py reads them in this order). Nonterminal
@@ -9,7 +9,7 @@
  * belongs to the nearest if).
  *
  * Regenerate the C# data (needs bison 3.8 and Python 3), from the repository root:
- *     python3 003_MiniCSharpInterpreter/grammar/gentables.py
+ *     python3 MiniCSharpInterpreter/grammar/gentables.py
  */
 
 %define lr.default-reduction accepting

@@ -1,9 +1,9 @@
 #!/usr/bin/env python3
-"""Regenerate the parse tables of ../src/MiniCSharpLALR1Parser.cs from MiniCSharp.y.
+"""Regenerate the parse tables of ../MiniCSharpLALR1Parser.cs from MiniCSharp.y.
 
 Usage (from any folder):  python3 gentables.py
 
-1. Reads the token names from ../src/MiniCSharpScanner.cs (TokenNames then Keywords; token
+1. Reads the token names from ../MiniCSharpScanner.cs (TokenNames then Keywords; token
    number = index + 1, end of input = count + 1) and writes the %token block of MiniCSharp.y.
 2. Runs bison --xml on MiniCSharp.y.
 3. Rewrites only the text between the "BEGIN GENERATED" / "END GENERATED" marker comments of
@@ -25,8 +25,8 @@ import xml.etree.ElementTree as ET
 ALPHABET = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz+/"
 HERE = os.path.dirname(os.path.abspath(__file__))
 GRAMMAR = os.path.join(HERE, "MiniCSharp.y")
-SCANNER = os.path.join(HERE, "..", "src", "MiniCSharpScanner.cs")
-PARSER = os.path.join(HERE, "..", "src", "MiniCSharpLALR1Parser.cs")
+SCANNER = os.path.join(HERE, "..", "MiniCSharpScanner.cs")
+PARSER = os.path.join(HERE, "..", "MiniCSharpLALR1Parser.cs")
 
 # Synchronizing tokens of panic-mode recovery: after an error, input is skipped up to one of
 # these (statement and member terminators and the keywords that begin statements, members and
