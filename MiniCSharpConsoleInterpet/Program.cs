@@ -13,7 +13,7 @@ namespace MiniCSharpConsoleInterpet
     class Program
     {
         private static List<CodeFile> files = new List<CodeFile>();
-        private static MiniCSharpCompiler interpret = new MiniCSharpCompiler();
+        private static MiniCSharpCompiler compiler = new MiniCSharpCompiler();
 
         private static List<string> fileNames = new List<string>();
         private static List<string> parameters = new List<string>();
@@ -31,13 +31,13 @@ namespace MiniCSharpConsoleInterpet
             #region Initialize compiler IO
             // Subscribe before any parameter or file checks, so that errors from those checks
             // reach the console too.
-            interpret.ErrorList.ErrorAdded += ErrorListErrorAdded;
-            interpret.StandardInput  = Console.In;
-            interpret.StandardOutput = Console.Out;
-            interpret.StandardError  = Console.Error;
+            compiler.ErrorList.ErrorAdded += ErrorListErrorAdded;
+            compiler.StandardInput  = Console.In;
+            compiler.StandardOutput = Console.Out;
+            compiler.StandardError  = Console.Error;
             // No current file while options and file names are checked, so those errors print
             // without a file and position prefix.
-            interpret.ErrorList.CurrentFileName = null;
+            compiler.ErrorList.CurrentFileName = null;
             #endregion
 
             #region Process arguments
@@ -82,11 +82,11 @@ namespace MiniCSharpConsoleInterpet
             // compiled.
             if (ProcessParam() && ProcessInputFileName())
             {
-                interpret.Compile(files);
-                if (interpret.CanInterpret && !compileOnly)
+                compiler.Compile(files);
+                if (compiler.CanInterpret && !compileOnly)
                 {
                     // arguments stays null when no /args option was given.
-                    interpret.Interpret(arguments);
+                    compiler.Interpret(arguments);
                 }
             }
             #endregion
@@ -150,7 +150,7 @@ namespace MiniCSharpConsoleInterpet
                 // Reached only when no case above continued, so every unrecognised option is
                 // reported here.
                 valid = false;
-                interpret.ErrorList.Add(CompilerErrorCode.UnrecognizedOption, par);
+                compiler.ErrorList.Add(CompilerErrorCode.UnrecognizedOption, par);
             }
             
             return valid;
@@ -232,7 +232,7 @@ namespace MiniCSharpConsoleInterpet
                     {
                         // Only the second and later occurrences are reported; the first copy is
                         // still opened.
-                        interpret.ErrorList.Add(CompilerErrorCode.SourceFileAlreadySpecified, name);
+                        compiler.ErrorList.Add(CompilerErrorCode.SourceFileAlreadySpecified, name);
                         fileValid = false;
                         break;
                     }
@@ -247,19 +247,19 @@ namespace MiniCSharpConsoleInterpet
                         if (name.StartsWith("/"))
                         {
                             // If it looks like parameter, report E119.
-                            interpret.ErrorList.Add(CompilerErrorCode.AllParametersMustBeSpecifiedBeforeSourceFiles, name);
+                            compiler.ErrorList.Add(CompilerErrorCode.AllParametersMustBeSpecifiedBeforeSourceFiles, name);
                         }
                         else
                         {
                             // If it is not parameter report E120 
-                            interpret.ErrorList.Add(CompilerErrorCode.SourceFileCannotBeFound, name);
+                            compiler.ErrorList.Add(CompilerErrorCode.SourceFileCannotBeFound, name);
                         }
                         fileValid = false;
                     }
                     else
                     {
                         // Try to open file and add to list of input files to
-                        // interpret.
+                        // compiler.
                         try
                         {
                             // The reader is kept open inside CodeFile until compilation.
@@ -269,7 +269,7 @@ namespace MiniCSharpConsoleInterpet
                         // On IO error or missing read permission, report E121
                         catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
                         {
-                            interpret.ErrorList.Add(CompilerErrorCode.SourceFileCannotBeOpened, name);
+                            compiler.ErrorList.Add(CompilerErrorCode.SourceFileCannotBeOpened, name);
                             fileValid = false;
                         }
                     }
