@@ -147,9 +147,9 @@ namespace MiniCSharpBaseLibrary
         public static void stringConcat1(InterpretationEnvironment env)
         {
             ClassObjectData retVal = null;
-            ObjectData argzer0 = env.GetArgument(0);
+            ObjectData arg0 = env.GetArgument(0);
             // A null array concatenates to the empty string.
-            if (argzer0 is NullObjectData)
+            if (arg0 is NullObjectData)
             {
                 // Empty string.
                 retVal = new ClassObjectData("string");
@@ -157,7 +157,7 @@ namespace MiniCSharpBaseLibrary
             }
             else
             {
-                ArrayObjectData strings = (ArrayObjectData)argzer0;
+                ArrayObjectData strings = (ArrayObjectData)arg0;
                 ObjectData[] strs = (ObjectData[])strings.Elements;
                 string[] stringsArray = new string[strs.Length];
                 for (int i = 0; i < stringsArray.Length; i++)
@@ -213,8 +213,8 @@ namespace MiniCSharpBaseLibrary
         [CustomInstructionInterpretation("string.Equals(object)")]
         public static void stringEquals2(InterpretationEnvironment env)
         {
-            ClassObjectData thizz = (ClassObjectData)env.GetArgument(0);
-            string thizzStr = ((StringObjectData)thizz.Fields[0]).Value;
+            ClassObjectData thiz = (ClassObjectData)env.GetArgument(0);
+            string thizStr = ((StringObjectData)thiz.Fields[0]).Value;
 
             ObjectData str2 = env.GetArgument(1);
             // See what the second arg is.
@@ -228,7 +228,7 @@ namespace MiniCSharpBaseLibrary
             }
 
             env.PushEvalStack(new Int8ObjectData((byte)
-                (String.Compare(thizzStr, str2Str, false, CultureInfo.InvariantCulture) == 0 ? 1 : 0)));
+                (String.Compare(thizStr, str2Str, false, CultureInfo.InvariantCulture) == 0 ? 1 : 0)));
         }
 
         // string.FormatInternal(string,string[])
