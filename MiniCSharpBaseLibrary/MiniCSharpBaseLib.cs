@@ -990,15 +990,15 @@ namespace MiniCSharpBaseLibrary
             {
                 dt = new DateTime(year, month, day, hour, minute, second, millisecond);
             }
-            catch (System.ArgumentOutOfRangeException tE2)
+            catch (System.ArgumentOutOfRangeException e)
             {
                 throw new InterpretationException(InterpretationExceptionCode.InvalidArgument,
-                    "DateTime.DateTime(int,int,int,int,int,int,int)", tE2.Message);
+                    "DateTime.DateTime(int,int,int,int,int,int,int)", e.Message);
             }
-            catch (System.ArgumentException tE1)
+            catch (System.ArgumentException e)
             {
                 throw new InterpretationException(InterpretationExceptionCode.InvalidArgument,
-                    "DateTime.DateTime(int,int,int,int,int,int,int)", tE1.Message);
+                    "DateTime.DateTime(int,int,int,int,int,int,int)", e.Message);
             }
 
             ((ClassObjectData)env.GetArgument(0)).Fields[0] = new Int64ObjectData(dt.Ticks);
