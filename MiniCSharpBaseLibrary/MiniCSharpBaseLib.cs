@@ -720,7 +720,7 @@ namespace MiniCSharpBaseLibrary
                 operand = new BoxedObjectData(thiz.ElementTypeDeclarationName,
                     (ValueTypeObjectData)operand);
             }
-            env.PushEvalStack((ObjectData)operand);
+            env.PushEvalStack(operand);
         }
 
         // Array.SetValue(object,int[])
@@ -728,7 +728,7 @@ namespace MiniCSharpBaseLibrary
         public static void ArraySetValue(InterpretationEnvironment env)
         {
             ArrayObjectData thiz = (ArrayObjectData)env.GetArgument(0);
-            ObjectData value = (ObjectData)env.GetArgument(1);
+            ObjectData value = env.GetArgument(1);
 
             ArrayObjectData args = (ArrayObjectData)env.GetArgument(2);
             // Interpret these a ints.
@@ -1167,7 +1167,7 @@ namespace MiniCSharpBaseLibrary
             PointerData pArg = (PointerData)env.GetArgument(1);
 
             // A space is the value written to the out char when parsing fails.
-            short retVal = (short)' '; ;
+            short retVal = (short)' ';
             if (o1 is ClassObjectData)
             {
                 ClassObjectData str = (ClassObjectData)env.GetArgument(0);
