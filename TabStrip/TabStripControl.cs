@@ -541,7 +541,7 @@ namespace TabStrip
 			{
 				// The check above only passes once x has grown past startPos, so items.Count is at
 				// least one here and the division cannot be by zero.
-				int itemWidth = (int)Math.Floor((float)(TabAreaWidth - 10) / (float)items.Count);
+				int itemWidth = (int)Math.Floor((float)(TabAreaWidth - 10) / items.Count);
 				if (itemWidth < minItemLength)
 					itemWidth = minItemLength;
 
@@ -597,12 +597,12 @@ namespace TabStrip
 			int imageWidth = imageList.ImageSize.Width;
 			// Text is shifted 2 pixels down only for the default orientation, to line up with the
 			// lowered fill of the selected tab.
-			int imageYOffset = (tabOrientation == default(TabOrientation)) ? 2 : 0;
+			int textYOffset = (tabOrientation == TabOrientation.FromUpToDown) ? 2 : 0;
 
 			switch (tabDisplayStyle)
 			{
 				case TabDisplayStyle.TextOnly:
-					RectangleF rc1 = new RectangleF(bounds.X + 4, bounds.Y + imageYOffset, bounds.Width - 3, bounds.Height - 2);
+					RectangleF rc1 = new RectangleF(bounds.X + 4, bounds.Y + textYOffset, bounds.Width - 3, bounds.Height - 2);
 					g.DrawString(item.Text, Font, textBrush, rc1, strfmt);
 					break;
 				case TabDisplayStyle.ImageOnly:
@@ -617,7 +617,7 @@ namespace TabStrip
 						imageList.Draw(g, bounds.X + 4, bounds.Y + 2, item.ImageIndex);
 					}
 
-					RectangleF rc3 = new RectangleF(bounds.X + imageWidth + 2 + 4, bounds.Y + imageYOffset, bounds.Width - imageWidth - 2 - 3, bounds.Height - 2);
+					RectangleF rc3 = new RectangleF(bounds.X + imageWidth + 2 + 4, bounds.Y + textYOffset, bounds.Width - imageWidth - 2 - 3, bounds.Height - 2);
 					g.DrawString(item.Text, Font, textBrush, rc3, strfmt);
 					break;
 				case TabDisplayStyle.ImageAfterText:
@@ -629,7 +629,7 @@ namespace TabStrip
 					}
 
 
-					RectangleF rc2 = new RectangleF(bounds.X + 4, bounds.Y + imageYOffset, bounds.Width - imageWidth - 2 - 3, bounds.Height - 2);
+					RectangleF rc2 = new RectangleF(bounds.X + 4, bounds.Y + textYOffset, bounds.Width - imageWidth - 2 - 3, bounds.Height - 2);
 					g.DrawString(item.Text, Font, textBrush, rc2, strfmt);
 					break;
 			}
