@@ -324,16 +324,16 @@ namespace TabStrip
 			if(items.Length == 0)
 				newSize = 10;
 
-			TabStripItem[] old = new TabStripItem[newSize];
+			TabStripItem[] larger = new TabStripItem[newSize];
 
 			int oldCount = items.Length;
 			while(oldCount > 0)
 			{
 				oldCount--;
-				old[oldCount] = items[oldCount];
+				larger[oldCount] = items[oldCount];
 			}
 
-			items = old;
+			items = larger;
 		}
 
 		private TabStripItem[] items;
