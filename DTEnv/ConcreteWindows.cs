@@ -70,7 +70,7 @@ namespace DTEnv
         /// </summary>
         public ToolWindow CreateToolWindow(string id, string caption, System.Windows.Forms.Control control)
         {
-            ConcreteToolWindow win = new ConcreteToolWindow((DTEnvironment)dte, id, control);
+            ConcreteToolWindow win = new ConcreteToolWindow(dte, id, control);
             win.Closed += new WindowEventHandler(WindowClosed);
             win.Caption = caption;
             windows.Add(win);

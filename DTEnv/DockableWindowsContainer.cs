@@ -208,15 +208,15 @@ namespace DTEnv
       this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
       this.BackColor = System.Drawing.SystemColors.Control;
-      this.Controls.Add((System.Windows.Forms.Control)this.centralWindowFrame);
-      this.Controls.Add((System.Windows.Forms.Control)this.bottomSplitter);
-      this.Controls.Add((System.Windows.Forms.Control)this.bottomToolWindowFrame);
-      this.Controls.Add((System.Windows.Forms.Control)this.topSplitter);
-      this.Controls.Add((System.Windows.Forms.Control)this.topToolWindowFrame);
-      this.Controls.Add((System.Windows.Forms.Control)this.rightSplitter);
-      this.Controls.Add((System.Windows.Forms.Control)this.rightToolWindowFrame);
-      this.Controls.Add((System.Windows.Forms.Control)this.leftSplitter);
-      this.Controls.Add((System.Windows.Forms.Control)this.leftToolWindowFrame);
+      this.Controls.Add(this.centralWindowFrame);
+      this.Controls.Add(this.bottomSplitter);
+      this.Controls.Add(this.bottomToolWindowFrame);
+      this.Controls.Add(this.topSplitter);
+      this.Controls.Add(this.topToolWindowFrame);
+      this.Controls.Add(this.rightSplitter);
+      this.Controls.Add(this.rightToolWindowFrame);
+      this.Controls.Add(this.leftSplitter);
+      this.Controls.Add(this.leftToolWindowFrame);
       this.Name = "DockableWindowsContainer";
       this.Size = new System.Drawing.Size(742, 501);
       this.ResumeLayout(false);
@@ -262,7 +262,7 @@ namespace DTEnv
       for (int i = 0; i < count; ++i)
       {
         FloatingToolWindow floatWin = floatingTools[i];
-        if (floatWin.ToolWindow == (ToolWindow)win)
+        if (floatWin.ToolWindow == win)
         {
           //hide the window
           floatWin.Close();
@@ -345,7 +345,7 @@ namespace DTEnv
       WindowsFrame frame = (WindowsFrame)sender;
 
       //show the frame and splitter since it's got a window
-      if (frame.WindowsCount == 1 && frame != (WindowsFrame)centralWindowFrame)
+      if (frame.WindowsCount == 1 && frame != centralWindowFrame)
       {
         // A count of 1 means the first window just arrived. The central frame is excluded because
         // it stays visible and has no splitter; GetSplitter would return null for it.
@@ -362,7 +362,7 @@ namespace DTEnv
       WindowsFrame frame = (WindowsFrame)sender;
 
       //hide the frame and splitter since it doesn't have a window
-      if (frame.WindowsCount == 0 && frame != (WindowsFrame)centralWindowFrame)
+      if (frame.WindowsCount == 0 && frame != centralWindowFrame)
       {
         // Hidden again once the last window leaves.
         frame.Visible = false;
@@ -378,16 +378,16 @@ namespace DTEnv
     /// <returns></returns>
     private Splitter GetSplitter(WindowsFrame winFrame)
     {
-      if (winFrame == (WindowsFrame)leftToolWindowFrame)
+      if (winFrame == leftToolWindowFrame)
         return leftSplitter;
 
-      if (winFrame == (WindowsFrame)rightToolWindowFrame)
+      if (winFrame == rightToolWindowFrame)
         return rightSplitter;
 
-      if (winFrame == (WindowsFrame)topToolWindowFrame)
+      if (winFrame == topToolWindowFrame)
         return topSplitter;
 
-      if (winFrame == (WindowsFrame)bottomToolWindowFrame)
+      if (winFrame == bottomToolWindowFrame)
         return bottomSplitter;
       
       // Null for the central frame; callers exclude that frame before using the result.

@@ -100,7 +100,7 @@ namespace DTEnv
 			TabStrip.TabStripItem item = null;
 			foreach (TabStrip.TabStripItem tab in this.tabStripControl.Items)
 			{
-				if (tab.BoundObject == (object)win)
+				if (tab.BoundObject == win)
 				{
 					item = tab;
 				}
@@ -154,7 +154,7 @@ namespace DTEnv
 			int i = 0;
 			foreach (TabStrip.TabStripItem item in this.tabStripControl.Items)
 			{
-				if (item.BoundObject == (object)win)
+				if (item.BoundObject == win)
 				{
 					if (i != this.tabStripControl.SelectedIndex)
 					{

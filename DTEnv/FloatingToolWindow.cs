@@ -467,7 +467,7 @@ namespace DTEnv
             {
                 // Assumes an action bar with this id exists and is a ContextMenuStrip; otherwise
                 // the cast throws.
-                ContextMenuStrip cms = (ContextMenuStrip)(ActionBar)dte.ActionBars["ToolWindowContextMenu"];
+                ContextMenuStrip cms = (ContextMenuStrip)dte.ActionBars["ToolWindowContextMenu"];
                 cms.Show((Control)sender, new Point(e.X, e.Y)); 
             }
         }
