@@ -168,12 +168,12 @@ namespace DTEnv
       }
       else if (win is ConcreteDocumentWindow)
       {
-        ConcreteDocumentWindow doc = (ConcreteDocumentWindow)win;
-        ActiveWindow = doc;
-        activeDocument = doc.Document;
+        ConcreteDocumentWindow docWindow = (ConcreteDocumentWindow)win;
+        ActiveWindow = docWindow;
+        activeDocument = docWindow.Document;
         // Document windows are expected to be in a frame already, so WindowsFrame is not checked
         // here.
-        doc.WindowsFrame.SelectWindow(doc);
+        docWindow.WindowsFrame.SelectWindow(docWindow);
       }
     }
 
@@ -288,7 +288,7 @@ namespace DTEnv
 
     #region private
 
-    Window FindPreviousWindow(ConcreteWindow tool)
+    Window FindPreviousWindow(ConcreteWindow closedWindow)
     {
       foreach (ConcreteWindow win in Windows)
       {

@@ -121,7 +121,7 @@ namespace DTEnv
         if (isSaved != value)
         {
           isSaved = value;
-          OnSaveChanged();
+          OnSavedChanged();
         }
       }
     }
@@ -299,7 +299,7 @@ namespace DTEnv
         DocumentSaved(this);
     }
 
-    private void OnSaveChanged()
+    private void OnSavedChanged()
     {
       if (SavedChanged != null)
         SavedChanged(this);

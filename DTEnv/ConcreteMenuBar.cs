@@ -14,10 +14,10 @@ namespace DTEnv
         private ActionBarControls controls;
         ActionBarType type;
 
-        public ConcreteMenuBar(string id, string name)
+        public ConcreteMenuBar(string id, string caption)
         {
             this.id = id;
-            this.Text = name;
+            this.Text = caption;
             controls = new ConcreteActionBarControls(this);
             type = ActionBarType.MenuBar;
         }

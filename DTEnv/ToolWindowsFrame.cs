@@ -222,15 +222,15 @@ namespace DTEnv
             win.Control.Enter-=new EventHandler(DoControlEnter);
             this.panel1.Controls.Remove(win.Control);
 
-            TabStripItem tmp = null;
+            TabStripItem windowTab = null;
             foreach (TabStripItem item in tabStripControl.Items)
             {
                 if (item.BoundObject == win)
                 {
-                    tmp = item;
+                    windowTab = item;
                 }
             }
-            tabStripControl.Items.Remove(tmp);
+            tabStripControl.Items.Remove(windowTab);
             OnWindowRemoved();
             selecting = false;
             // When the visible window is removed, the one now at its index, or the last one, is
