@@ -505,17 +505,15 @@ namespace TabStrip
 				switch (tabDisplayStyle)
 				{
 					case TabDisplayStyle.TextOnly:
-						SizeF sz = g.MeasureString(items[i].Text, font);
 						// Six pixels of padding around the text; the result is clamped to the
 						// range from minItemLength to maxItemLength, with the minimum winning if
 						// the two cross.
-						itemLength = (int)Math.Ceiling(sz.Width) + 6;
+						itemLength = (int)Math.Ceiling(g.MeasureString(items[i].Text, font).Width) + 6;
 						itemLength = Math.Max(Math.Min(maxItemLength, itemLength), minItemLength);
 						break;
 
 					case TabDisplayStyle.ImageOnly:
-						Size sz2 = imageList.ImageSize;
-						itemLength = sz2.Width + 6;
+						itemLength = imageList.ImageSize.Width + 6;
 						break;
                     
 					case TabDisplayStyle.ImageBeforeText:
