@@ -50,7 +50,7 @@ namespace MiniCSharpInterpreter
                     base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace);
                     // Strings take exactly one index; their result is classified as Value, so it
                     // cannot be assigned to.
-                    if (indexes.Count != 1) AddError(CompilerErrorCode.WrongNumberOfIndices, 1); ;
+                    if (indexes.Count != 1) AddError(CompilerErrorCode.WrongNumberOfIndices, 1);
                     Classification = ExpressionClassification.Value;
                 }
                 else { AddError(CompilerErrorCode.CannotApplyIndexing, expression.Type); base.AnalyzeExecutableCode(containingMember, containingDeclarationSpace); }
@@ -96,7 +96,7 @@ namespace MiniCSharpInterpreter
                     // String indexing is done by calling the string type's Char member; the first
                     // method of that group is taken without overload resolution.
                     MethodGroupNode mg = (MethodGroupNode)expression.Type.TypeDeclaration.MemberLookup("Char", null);
-                    instructions.Add(InstructionCode.Call, (FunctionMemberNode)mg.Methods[0]);
+                    instructions.Add(InstructionCode.Call, mg.Methods[0]);
                 }
             }
             // Address and store forms are emitted for arrays only by analysis, since string access

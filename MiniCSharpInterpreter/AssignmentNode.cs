@@ -139,7 +139,7 @@ namespace MiniCSharpInterpreter
                 ConversionType c = Conversions.CanImplicitlyConvert(compoundOperator.ReturnType.TypeDeclaration, left.Type.TypeDeclaration);
                 if (c == ConversionType.NotPossible)
                 {
-                    c = Conversions.CanExplicitlyConvert(compoundOperator.ReturnType.TypeDeclaration, (TypeDeclarationNode)left.Type.TypeDeclaration);
+                    c = Conversions.CanExplicitlyConvert(compoundOperator.ReturnType.TypeDeclaration, left.Type.TypeDeclaration);
                     if (c == ConversionType.NotPossible)
                         AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, compoundOperator.ReturnType.Name, left.Type.Name);
                     else if (Operator != AssignmentOperator.ShiftLeft && Operator != AssignmentOperator.ShiftRight && Conversions.CanImplicitlyConvert(right, left.Type.TypeDeclaration) == ConversionType.NotPossible)

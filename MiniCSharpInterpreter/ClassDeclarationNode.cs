@@ -62,7 +62,7 @@ namespace MiniCSharpInterpreter
 							break;
 					}
 					child.TypeDeclaration = this;
-					MemberDeclarations.Add((TypeMemberDeclarationNode)child);
+					MemberDeclarations.Add(child);
 				}
 			}
 		}
@@ -556,7 +556,7 @@ namespace MiniCSharpInterpreter
 		{
 			// The walk stops if a class lists itself as its base, so it cannot loop forever on
 			// that case.
-			for (ClassDeclarationNode classType = BaseType != null ? (ClassDeclarationNode)BaseType.TypeDeclaration : null; classType != null; classType = classType.BaseType != null && classType.BaseType.TypeDeclaration != (TypeDeclarationNode)classType ? (ClassDeclarationNode)classType.BaseType.TypeDeclaration : null)
+			for (ClassDeclarationNode classType = BaseType != null ? (ClassDeclarationNode)BaseType.TypeDeclaration : null; classType != null; classType = classType.BaseType != null && classType.BaseType.TypeDeclaration != classType ? (ClassDeclarationNode)classType.BaseType.TypeDeclaration : null)
 			{
 				foreach (ClassMemberDeclarationNode memberBase in classType.MemberDeclarations)
 					if (memberBase.Name == member.Name && memberBase.IsAccessibleIn(this) && !member.OtherModifiers.Contains(TypeMemberModifier.Override) && (member.DeclarationType != DeclarationType.Method || memberBase.DeclarationType != DeclarationType.Method || ((MethodDeclarationNode)memberBase).HasSameSignatureAs((MethodDeclarationNode)member)))

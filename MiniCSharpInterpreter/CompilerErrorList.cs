@@ -147,7 +147,7 @@ namespace MiniCSharpInterpreter
 
 		public IEnumerator<CompilerError> GetEnumerator()
 		{
-			return (IEnumerator<CompilerError>)list.GetEnumerator();
+			return list.GetEnumerator();
 		}
 
 		#endregion

@@ -384,7 +384,7 @@ namespace MiniCSharpInterpreter
                             result = new DoubleLiteralNode(((IntLiteralNode)param).Value);
                             break;
                         case "decimal":
-                            result = new DecimalLiteralNode((decimal)((IntLiteralNode)param).Value);
+                            result = new DecimalLiteralNode(((IntLiteralNode)param).Value);
                             break;
                         case "char":
                             result = new CharLiteralNode(checked((char)((IntLiteralNode)param).Value));
@@ -401,7 +401,7 @@ namespace MiniCSharpInterpreter
                             result = new DoubleLiteralNode(((LongLiteralNode)param).Value);
                             break;
                         case "decimal":
-                            result = new DecimalLiteralNode((decimal)((LongLiteralNode)param).Value);
+                            result = new DecimalLiteralNode(((LongLiteralNode)param).Value);
                             break;
                         case "int":
                             result = new IntLiteralNode(checked((int)((LongLiteralNode)param).Value));
@@ -439,7 +439,7 @@ namespace MiniCSharpInterpreter
                             result = new DoubleLiteralNode(((CharLiteralNode)param).Value);
                             break;
                         case "decimal":
-                            result = new DecimalLiteralNode((decimal)((CharLiteralNode)param).Value);
+                            result = new DecimalLiteralNode(((CharLiteralNode)param).Value);
                             break;
                     }
                     break;

@@ -123,7 +123,7 @@ namespace MiniCSharpInterpreter
                 if (!erroneous)
                 {
                     ConversionType convType = Conversions.CanImplicitlyConvert(
-                        valueExpression, (TypeDeclarationNode)MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("int"));
+                        valueExpression, MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("int"));
 
                     if (convType == ConversionType.NotPossible)
                     {
@@ -145,7 +145,7 @@ namespace MiniCSharpInterpreter
                         // The constant is converted to int at compile time. For example, a byte
                         // constant 3 becomes IntLiteralNode 3.
                         constantValue = (IntLiteralNode)Conversions.CompileTimeConversion(
-                            valueExpression.ConstantValue, (TypeDeclarationNode)MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("int"));
+                            valueExpression.ConstantValue, MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType("int"));
                         constantValue.AnalyzeExecutableCode(this, null);
                     }
                 }

@@ -105,7 +105,7 @@ namespace MiniCSharpInterpreter {
           }
           // Unboxing requires a boxed value of the exact type, compared by reference identity, not
           // a derived or compatible type.
-          if (!(obj is BoxedObjectData) || (object)((BoxedObjectData)obj).TypeDeclaration != (object)TypeDeclaration) {
+          if (!(obj is BoxedObjectData) || ((BoxedObjectData)obj).TypeDeclaration != TypeDeclaration) {
             throw new InterpretationException(InterpretationExceptionCode.InvalidCastOperation, ((ReferenceTypeObjectData)obj).TypeDeclaration, TypeDeclaration);
           } else {
             obj = ((BoxedObjectData)obj).InnerValue;
