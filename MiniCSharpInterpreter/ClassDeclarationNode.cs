@@ -339,8 +339,7 @@ namespace MiniCSharpInterpreter
 			{
 				ConstructorDeclaratorNode constructorDeclarator    = new ConstructorDeclaratorNode(Name, new ListNode(), null);
 				ConstructorDeclarationNode constructorDeclaration  = new ConstructorDeclarationNode(constructorDeclarator, new BlockStatementNode(new ListNode()));
-				TypeMemberModifier typeMemberModifier              = TypeMemberModifier.Public;
-				constructorDeclaration.SetModifiers(typeMemberModifier);
+				constructorDeclaration.SetModifiers(TypeMemberModifier.Public);
 				Constructors.Add(constructorDeclaration);
 				MemberDeclarations.Add(constructorDeclaration);
 				constructorDeclaration.TypeDeclaration = this;

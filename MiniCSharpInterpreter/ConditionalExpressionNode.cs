@@ -124,8 +124,7 @@ namespace MiniCSharpInterpreter {
 
 			// -- optimization: if BooleanExpression is constant, evaluate true and false expressions
 			if (!Erroneous && BooleanExpression.ConstantValue != null) {
-				bool b = ((BoolLiteralNode)BooleanExpression.ConstantValue).Value;
-				this.constantValue = (b ? TrueExpression : falseExpression).ConstantValue;
+				this.constantValue = (((BoolLiteralNode)BooleanExpression.ConstantValue).Value ? TrueExpression : falseExpression).ConstantValue;
 			}
 		}
 
