@@ -208,11 +208,11 @@ namespace MiniCSharpInterpreter
             // Folding is tried only when both operands are constants and both conversions allow it.
             if (Left.ConstantValue != null && Right.ConstantValue != null)
             {
-                bool calc_constant = false;
+                bool l_calc_constant = false;
 
                 ConversionType l_cot = Conversions.CanImplicitlyConvert(Left,
                 operation.FormalParameters[0].Type.TypeDeclaration);
-                ConversionType r_ot = Conversions.CanImplicitlyConvert(Right,
+                ConversionType r_cot = Conversions.CanImplicitlyConvert(Right,
                 operation.FormalParameters[1].Type.TypeDeclaration);
 
                 switch (l_cot)
@@ -221,19 +221,19 @@ namespace MiniCSharpInterpreter
                     case ConversionType.Numeric:
                     case ConversionType.Enumeration:
                     case ConversionType.ConstantExpression:
-                        calc_constant = true;
+                        l_calc_constant = true;
                         break;
                     // A reference conversion folds only when the operand is the null literal.
                     case ConversionType.Reference:
                         if (Left is NullLiteralNode)
                         {
-                            calc_constant = true;
+                            l_calc_constant = true;
                         }
                         break;
                 }
 
                 bool r_calc_constant = false;
-                switch (r_ot)
+                switch (r_cot)
                 {
                     case ConversionType.Identity:
                     case ConversionType.Numeric:
@@ -249,7 +249,7 @@ namespace MiniCSharpInterpreter
                         break;
                 }
 
-                if (calc_constant && r_calc_constant)
+                if (l_calc_constant && r_calc_constant)
                 {
                     // GetConstantValue analyses the folded literal, or reports the error and
                     // returns null.
@@ -277,7 +277,7 @@ namespace MiniCSharpInterpreter
                 }
                 else
                 {
-                    InstructionLabel lbl1, lbl2;
+                    InstructionLabel shortCircuitLabel, endLabel;
                     switch (expressionOperator)
                     {
                         // Short-circuit &&: a zero or null left operand skips the right operand
@@ -291,8 +291,8 @@ namespace MiniCSharpInterpreter
                                 operation.FormalParameters[0].Type.TypeDeclaration,
                                 instructions);
 
-                            lbl1 = instructions.CreateLabel();
-                            instructions.Add(InstructionCode.BranchIfZeroOrNull, lbl1);
+                            shortCircuitLabel = instructions.CreateLabel();
+                            instructions.Add(InstructionCode.BranchIfZeroOrNull, shortCircuitLabel);
 
                             right.GenerateInstructions(instructions,
                                 ExpressionInstructionsType.Basic |
@@ -301,11 +301,11 @@ namespace MiniCSharpInterpreter
                                 operation.FormalParameters[1].Type.TypeDeclaration,
                                 instructions);
 
-                            lbl2 = instructions.CreateLabel();
-                            instructions.Add(InstructionCode.Branch, lbl2);
-                            instructions.PlaceLabel(lbl1);
+                            endLabel = instructions.CreateLabel();
+                            instructions.Add(InstructionCode.Branch, endLabel);
+                            instructions.PlaceLabel(shortCircuitLabel);
                             instructions.Add(InstructionCode.LoadConstant, (byte) 0);
-                            instructions.PlaceLabel(lbl2);
+                            instructions.PlaceLabel(endLabel);
                             break;
 
                         // Short-circuit ||: a nonzero left operand skips the right operand and
@@ -318,8 +318,8 @@ namespace MiniCSharpInterpreter
                                 operation.FormalParameters[0].Type.TypeDeclaration,
                                 instructions);
 
-                            lbl1 = instructions.CreateLabel();
-                            instructions.Add(InstructionCode.BranchIfNotZeroOrNull, lbl1);
+                            shortCircuitLabel = instructions.CreateLabel();
+                            instructions.Add(InstructionCode.BranchIfNotZeroOrNull, shortCircuitLabel);
 
                             right.GenerateInstructions(instructions,
                                 ExpressionInstructionsType.Basic |
@@ -328,11 +328,11 @@ namespace MiniCSharpInterpreter
                                 operation.FormalParameters[1].Type.TypeDeclaration,
                                 instructions);
 
-                            lbl2 = instructions.CreateLabel();
-                            instructions.Add(InstructionCode.Branch, lbl2);
-                            instructions.PlaceLabel(lbl1);
+                            endLabel = instructions.CreateLabel();
+                            instructions.Add(InstructionCode.Branch, endLabel);
+                            instructions.PlaceLabel(shortCircuitLabel);
                             instructions.Add(InstructionCode.LoadConstant, (byte) 1);
-                            instructions.PlaceLabel(lbl2);
+                            instructions.PlaceLabel(endLabel);
                             break;
 
                         // Both operands are pushed left then right, each converted to the

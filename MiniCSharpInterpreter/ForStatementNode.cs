@@ -92,9 +92,9 @@ namespace MiniCSharpInterpreter
                 switch (forCondition.Classification)
                 {
                     case ExpressionClassification.MethodGroup:
-                        NameAccessNode nan = (NameAccessNode)forCondition;
+                        NameAccessNode methodAccess = (NameAccessNode)forCondition;
                         this.AddError(forCondition.Position,
-                            CompilerErrorCode.MethodReferencedWithoutParentheses, nan.Declaration);
+                            CompilerErrorCode.MethodReferencedWithoutParentheses, methodAccess.Declaration);
                         break;
                     case ExpressionClassification.Type:
                         this.AddError(forCondition.Position,

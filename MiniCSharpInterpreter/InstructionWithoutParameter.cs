@@ -83,13 +83,13 @@ namespace MiniCSharpInterpreter {
           // The frame holds the formal parameters and local variables, plus one slot for the
           // receiver when the member is not static; a static member with 2 parameters and 3 locals
           // drops 5 slots, an instance one drops 6.
-          int numberOfArguments = env.ActualFunctionMember.FormalParameters.Count + env.ActualFunctionMember.LocalVariablesCount; 
+          int frameSlotCount = env.ActualFunctionMember.FormalParameters.Count + env.ActualFunctionMember.LocalVariablesCount; 
           if (!env.ActualFunctionMember.OtherModifiers.Contains(TypeMemberModifier.Static)) {
-            numberOfArguments++;
+            frameSlotCount++;
           }
           // Frame slots must be removed before the saved member, instruction pointer and base
           // pointer can be popped, because those three sit beneath them on the activation stack.
-          env.CleanActivationStack(numberOfArguments);
+          env.CleanActivationStack(frameSlotCount);
           env.ActualFunctionMember = (FunctionMemberNode) env.PopActivationStack();
           env.InstructionPointer = (int) env.PopActivationStack();
           env.BasePointer = (int) env.PopActivationStack();
