@@ -93,14 +93,14 @@ namespace MiniCSharpInterpreter
                 // pushes the same string object. The first load creates it with the text in field
                 // 0 and records it for later loads.
                 case InstructionCode.LoadString:
-                    string name = ((StringObjectData)data).Value;
-                    if (env.StringObjects.ContainsKey(name))
-                        env.PushEvalStack((ObjectData)env.StringObjects[name]);
+                    string text = ((StringObjectData)data).Value;
+                    if (env.StringObjects.ContainsKey(text))
+                        env.PushEvalStack((ObjectData)env.StringObjects[text]);
                     else
                     {
                         ClassObjectData s = new ClassObjectData("string");
                         s.Fields[0] = data;
-                        env.StringObjects.Add(name, s);
+                        env.StringObjects.Add(text, s);
                         env.PushEvalStack(s);
                     }
                     env.InstructionPointer++;

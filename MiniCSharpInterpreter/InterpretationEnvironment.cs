@@ -77,13 +77,13 @@ namespace MiniCSharpInterpreter
         /// argument 1 at BasePointer-2. Locals start at BasePointer, so with BasePointer 10 local 2
         /// is slot 12.
         /// </summary>
-        public ObjectData GetArgument(int p) { return (ObjectData)activationStack[BasePointer - 1 - p]; }
+        public ObjectData GetArgument(int index) { return (ObjectData)activationStack[BasePointer - 1 - index]; }
 
-        public void SetArgument(ObjectData arg, int p) { activationStack[BasePointer - p - 1] = arg; }
+        public void SetArgument(ObjectData arg, int index) { activationStack[BasePointer - index - 1] = arg; }
 
-        public ObjectData GetLocal(int p) { return (ObjectData)activationStack[BasePointer + p]; }
+        public ObjectData GetLocal(int index) { return (ObjectData)activationStack[BasePointer + index]; }
 
-        public void SetLocal(ObjectData data, int p) { activationStack[BasePointer + p] = data; }
+        public void SetLocal(ObjectData data, int index) { activationStack[BasePointer + index] = data; }
 
         public object GetItemAtActivationStack(int index) { return activationStack[index]; }
 
@@ -101,7 +101,7 @@ namespace MiniCSharpInterpreter
 
         public void SetValueAtPointer(PointerData pd, ObjectData data) { pd.SetValue(this, data); }
 
-        public void PushActivationStack(Object p) { activationStack.Add(p); }
+        public void PushActivationStack(Object data) { activationStack.Add(data); }
 
         public void CleanActivationStack(int cleanCount)
         {
@@ -146,9 +146,9 @@ namespace MiniCSharpInterpreter
                     {
                         // The static constructor runs here synchronously: instructions are stepped
                         // until its frame is popped again.
-                        int raiseActStack = this.ActivationStackCount;
+                        int stackCountBeforeCall = this.ActivationStackCount;
                         new InstructionWithFunctionMember(InstructionCode.Call, staticConstructor).Interpret(this);
-                        while (this.ActivationStackCount > raiseActStack) ActualFunctionMember.Instructions[InstructionPointer].Interpret(this);
+                        while (this.ActivationStackCount > stackCountBeforeCall) ActualFunctionMember.Instructions[InstructionPointer].Interpret(this);
                         // Steps back so the caller's pending instruction, which triggered this
                         // initialization, is executed again.
                         InstructionPointer--;
