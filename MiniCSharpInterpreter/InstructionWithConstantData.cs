@@ -16,62 +16,62 @@ namespace MiniCSharpInterpreter
 
         #region Constructors
 
-        public InstructionWithConstantData(ValueTypeObjectData b)
+        public InstructionWithConstantData(ValueTypeObjectData value)
             : base(InstructionCode.LoadConstant)
         {
-            data = b;
+            data = value;
         }
 
-        public InstructionWithConstantData(byte b)
+        public InstructionWithConstantData(byte value)
             : base(InstructionCode.LoadConstant)
         {
-            data = new Int8ObjectData(b);
+            data = new Int8ObjectData(value);
         }
 
-        public InstructionWithConstantData(short b)
+        public InstructionWithConstantData(short value)
             : base(InstructionCode.LoadConstant)
         {
-            data = new Int16ObjectData(b);
+            data = new Int16ObjectData(value);
         }
 
-        public InstructionWithConstantData(int b)
+        public InstructionWithConstantData(int value)
             : base(InstructionCode.LoadConstant)
         {
-            data = new Int32ObjectData(b);
+            data = new Int32ObjectData(value);
         }
 
-        public InstructionWithConstantData(long b)
+        public InstructionWithConstantData(long value)
             : base(InstructionCode.LoadConstant)
         {
-            data = new Int64ObjectData(b);
+            data = new Int64ObjectData(value);
         }
 
-        public InstructionWithConstantData(float b)
+        public InstructionWithConstantData(float value)
             : base(InstructionCode.LoadConstant)
         {
-            data = new Float32ObjectData(b);
+            data = new Float32ObjectData(value);
         }
 
-        public InstructionWithConstantData(double b)
+        public InstructionWithConstantData(double value)
             : base(InstructionCode.LoadConstant)
         {
-            data = new Float64ObjectData(b);
+            data = new Float64ObjectData(value);
         }
 
-        public InstructionWithConstantData(decimal b)
+        public InstructionWithConstantData(decimal value)
             : base(InstructionCode.LoadConstant)
         {
-            data = new DecimalObjectData(b);
+            data = new DecimalObjectData(value);
         }
 
         /// <summary>
         /// A string operand produces LoadString instead of LoadConstant. The stored
         /// StringObjectData is only the raw text that gets wrapped when the instruction runs.
         /// </summary>
-        public InstructionWithConstantData(string b)
+        public InstructionWithConstantData(string value)
             : base(InstructionCode.LoadString)
         {
-            data = new StringObjectData(b);
+            data = new StringObjectData(value);
         }
 
         /// <summary>

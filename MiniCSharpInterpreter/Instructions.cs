@@ -231,21 +231,21 @@ namespace MiniCSharpInterpreter {
 		/// These typed overloads keep the operand's width, so a byte 0 and an int 0 produce
 		/// different constant instructions.
 		/// </summary>
-		public void Add(InstructionCode code, byte b) {
+		public void Add(InstructionCode code, byte value) {
 			switch (code) {
 				// LoadConstant
 				case InstructionCode.LoadConstant:
-					list.Add(new InstructionWithConstantData(b));
+					list.Add(new InstructionWithConstantData(value));
 					break;
 				default:
 					throw new ArgumentException("Wrong instruction code");
 			}
 		}
-		public void Add(InstructionCode code, short b) {
+		public void Add(InstructionCode code, short value) {
 			switch (code) {
 				// LoadConstant
 				case InstructionCode.LoadConstant:
-					list.Add(new InstructionWithConstantData(b));
+					list.Add(new InstructionWithConstantData(value));
 					break;
 				default:
 					throw new ArgumentException("Wrong instruction code");
@@ -254,67 +254,67 @@ namespace MiniCSharpInterpreter {
 		/// <summary>
 		/// For Custom the string goes to an instruction with a delegate, not to a loaded constant.
 		/// </summary>
-		public void Add(InstructionCode code, string b) {
+		public void Add(InstructionCode code, string value) {
 			switch (code) {
 				// Load string constant
 				case InstructionCode.LoadString:
-					list.Add(new InstructionWithConstantData(b));
+					list.Add(new InstructionWithConstantData(value));
 					break;
 
 				case InstructionCode.Custom:
-					list.Add(new InstructionWithDelegate(code, b));
+					list.Add(new InstructionWithDelegate(code, value));
 					break;
 				default:
 					throw new ArgumentException("Wrong instruction code");
 			}
 		}
-		public void Add(InstructionCode code, long b) {
+		public void Add(InstructionCode code, long value) {
 			switch (code) {
 				// LoadConstant
 				case InstructionCode.LoadConstant:
-					list.Add(new InstructionWithConstantData(b));
+					list.Add(new InstructionWithConstantData(value));
 					break;
 
 				default:
 					throw new ArgumentException("Wrong instruction code");
 			}
 		}
-		public void Add(InstructionCode code, float b) {
+		public void Add(InstructionCode code, float value) {
 			switch (code) {
 				// LoadConstant
 				case InstructionCode.LoadConstant:
-					list.Add(new InstructionWithConstantData(b));
+					list.Add(new InstructionWithConstantData(value));
 					break;
 				default:
 					throw new ArgumentException("Wrong instruction code");
 			}
 		}
-		public void Add(InstructionCode code, double b) {
+		public void Add(InstructionCode code, double value) {
 			switch (code) {
 				// LoadConstant
 				case InstructionCode.LoadConstant:
-					list.Add(new InstructionWithConstantData(b));
+					list.Add(new InstructionWithConstantData(value));
 					break;
 				default:
 					throw new ArgumentException("Wrong instruction code");
 			}
 		}
-		public void Add(InstructionCode code, decimal b) {
+		public void Add(InstructionCode code, decimal value) {
 			switch (code) {
 				// LoadConstant
 				case InstructionCode.LoadConstant:
-					list.Add(new InstructionWithConstantData(b));
+					list.Add(new InstructionWithConstantData(value));
 					break;
 				default:
 					throw new ArgumentException("Wrong instruction code");
 			}
 		}
 
-		public void Add(InstructionCode code, ValueTypeObjectData b) {
+		public void Add(InstructionCode code, ValueTypeObjectData value) {
 			switch (code) {
 				// LoadConstant
 				case InstructionCode.LoadConstant:
-					list.Add(new InstructionWithConstantData(b));
+					list.Add(new InstructionWithConstantData(value));
 					break;
 				default:
 					throw new ArgumentException("Wrong instruction code");
