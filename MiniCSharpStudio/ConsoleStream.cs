@@ -98,11 +98,11 @@ namespace MiniCSharpStudio
                 this.operationSem.WaitOne();
             }
             // After EndStream with no new data this is 0, which callers read as end of stream.
-            int avlb = (int)Math.Min((long)count, this.length-lastreadPosition);
-            Array.Copy(this.buffer, this.lastreadPosition, buffer, offset, avlb);
-            this.lastreadPosition += avlb;
+            int available = (int)Math.Min(count, this.length-lastreadPosition);
+            Array.Copy(this.buffer, this.lastreadPosition, buffer, offset, available);
+            this.lastreadPosition += available;
             this.operationSem.Release();
-            return avlb;
+            return available;
         }
 
         public override void Write(byte[] buffer, int offset, int count)
@@ -113,19 +113,19 @@ namespace MiniCSharpStudio
             // that tail plus the new data exceed half its size.
             if (length + count > this.buffer.Length)
             {
-                long processedData = this.length - this.lastreadPosition;
+                long unreadData = this.length - this.lastreadPosition;
                 byte[] newBuffer = this.buffer;
-                if (processedData + count > this.buffer.Length / 2)
+                if (unreadData + count > this.buffer.Length / 2)
                 {
                     // Example: 100-byte buffer, 30 unread, writing 80 gives max(100,110)*3/2 = 165
                     // bytes.
-                    newBuffer = new byte[Math.Max(this.buffer.Length, processedData + count)*3 / 2];
+                    newBuffer = new byte[Math.Max(this.buffer.Length, unreadData + count)*3 / 2];
                 }
-                Array.Copy(this.buffer, this.lastreadPosition, newBuffer, 0, processedData);
+                Array.Copy(this.buffer, this.lastreadPosition, newBuffer, 0, unreadData);
 
                 this.buffer = newBuffer;
                 this.lastreadPosition = 0;
-                this.length = processedData;
+                this.length = unreadData;
 
             }
             Array.Copy(buffer, offset, this.buffer, this.length, count);
