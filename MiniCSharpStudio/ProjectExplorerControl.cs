@@ -143,7 +143,7 @@ namespace MiniCSharpStudio
     {
       foreach (TreeNode node in projectNode.Nodes)
       {
-        if ((object)node.Tag == sender)
+        if (node.Tag == sender)
         {
           node.Remove();
           break;
@@ -155,7 +155,7 @@ namespace MiniCSharpStudio
     {
       foreach (TreeNode node in projectNode.Nodes)
       {
-        if ((object)node.Tag == sender)
+        if (node.Tag == sender)
           node.Text = ((ProjectItem)sender).Name;
       }
     }
@@ -170,7 +170,7 @@ namespace MiniCSharpStudio
     {
       if (e.Node.IsSelected)
       {
-        if ((object)e.Node == projectNode)
+        if (e.Node == projectNode)
         {
           dte.SelectedItems.Clear();
           dte.SelectedItems.Add(new SelectedItem((Project)e.Node.Tag));
