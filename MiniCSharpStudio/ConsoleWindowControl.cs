@@ -201,10 +201,10 @@ namespace MiniCSharpStudio
 						// Everything after startPosition is sent as one line; the newline is
 						// appended here and the input start moved past it, so the next line begins
 						// empty.
-						string input = richTextBox1.Text.Substring(startPosition);
+						string line = richTextBox1.Text.Substring(startPosition);
 						if (output != null)
 						{
-							output.WriteLine(input);
+							output.WriteLine(line);
 						}
 						richTextBox1.AppendText("\n");
 						richTextBox1.SelectionStart = startPosition = richTextBox1.Text.Length;
