@@ -171,11 +171,11 @@ namespace MiniCSharpStudio
             }
         }
 
-        private void OnBuildFinished(bool b)
+        private void OnBuildFinished(bool success)
         {
             if (buildFinished != null)
             {
-                buildFinished(b);
+                buildFinished(success);
             }
         }
 
