@@ -15,17 +15,17 @@ namespace MiniCSharpStudio
   {
 
     MiniCSharpDTE dte;
-    MiniCSharpCompiler interpret;
+    MiniCSharpCompiler interpreter;
 
     /// <summary>
     /// Set up a Runner bound to an environment and an interpreter
     /// </summary>
     /// <param name="dte">The environment that holds the project</param>
-    /// <param name="interpret">The interpreter that runs the program</param>
-    public Runner(MiniCSharpDTE dte,MiniCSharpCompiler interpret)
+    /// <param name="interpreter">The interpreter that runs the program</param>
+    public Runner(MiniCSharpDTE dte,MiniCSharpCompiler interpreter)
     {
       this.dte = dte;
-      this.interpret = interpret;
+      this.interpreter = interpreter;
 
      
       // set up the annoying background worker
@@ -55,7 +55,7 @@ namespace MiniCSharpStudio
 
     public bool CanRun
     {
-      get { return interpret.CanInterpret; }
+      get { return interpreter.CanInterpret; }
 
     }
 
@@ -73,14 +73,14 @@ namespace MiniCSharpStudio
       OnStreamsChanged();
 
       // take over standard input, output, and error
-      interpret.StandardInput = new StreamReader(input);
+      interpreter.StandardInput = new StreamReader(input);
       // Output and error share one writer. AutoFlush pushes every write to the console stream at
       // once, and NewLine makes WriteLine end lines with a bare line feed.
       StreamWriter sw = new StreamWriter(output);
       sw.AutoFlush = true;
       sw.NewLine = "\n";
-      interpret.StandardOutput = sw;
-      interpret.StandardError = sw;
+      interpreter.StandardOutput = sw;
+      interpreter.StandardError = sw;
       
       // get arguments from project
       worker.RunWorkerAsync(GetArgumentsFromString(dte.Project.CommandLineArguments));
@@ -162,11 +162,11 @@ namespace MiniCSharpStudio
     }
 
     /// <summary>
-    /// Clear the environment of the interpret
+    /// Clear the environment of the interpreter
     /// </summary>
     public void Clear()
     {
-      interpret.Clear();
+      interpreter.Clear();
     }
 
     /// <summary>
@@ -198,7 +198,7 @@ namespace MiniCSharpStudio
       workerThread = Thread.CurrentThread;
 
       // The argument array is the one handed to RunWorkerAsync in StartApp.
-      interpret.Interpret((string[]) e.Argument);
+      interpreter.Interpret((string[]) e.Argument);
     }
 
 
