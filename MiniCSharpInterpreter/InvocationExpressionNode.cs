@@ -174,7 +174,7 @@ namespace MiniCSharpInterpreter
                     ArrayDeclarationNode variableParameter = (ArrayDeclarationNode)selectedMethod.FormalParameters[methodParameterCount].Type.TypeDeclaration;
 
                     instructions.Add(InstructionCode.LoadConstant, (arguments.Count - methodParameterCount));
-                    instructions.Add(InstructionCode.NewArray, (TypeDeclarationNode)variableParameter);
+                    instructions.Add(InstructionCode.NewArray, variableParameter);
                     TempVariable temp = new TempVariable();
                     instructions.FunctionMember.AddLocalVariable(temp);
                     // The array is kept in a temporary local so it can be reloaded for each

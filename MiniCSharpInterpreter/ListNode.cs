@@ -87,12 +87,12 @@ namespace MiniCSharpInterpreter
 
         public IEnumerator<ProgramNode> GetEnumerator()
         {
-            return (IEnumerator<ProgramNode>)list.GetEnumerator();
+            return list.GetEnumerator();
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            return (System.Collections.IEnumerator)list.GetEnumerator();
+            return list.GetEnumerator();
         }
 
         #endregion

@@ -865,7 +865,7 @@ namespace MiniCSharpInterpreter {
                         // several declarators yields one node per name. Such lists are flattened
                         // so that the class body stays a flat list of members.
                         if(attributes[0] is ListNode)
-                            listNode.AddRange((ListNode)attributes[0]);
+                            listNode.AddRange(attributes[0]);
                         else listNode.Add(attributes[0]);
                         return listNode;
                 
@@ -873,7 +873,7 @@ namespace MiniCSharpInterpreter {
                         // Flattens in the same way as the rule above, keeping the list order equal
                         // to the source order.
                         if(attributes[1] is ListNode)
-                            ((ListNode)attributes[0]).AddRange((ListNode)attributes[1]);
+                            ((ListNode)attributes[0]).AddRange(attributes[1]);
                         else ((ListNode)attributes[0]).Add(attributes[1]);
                         return attributes[0];
                 
@@ -1651,13 +1651,13 @@ namespace MiniCSharpInterpreter {
                      // Local declarations produce lists, one entry per declared variable. These
                      // are flattened so that a block is a flat list of statements.
                      if(attributes[0] is ListNode)
-                         bListNode.AddRange((ListNode)attributes[0]);
+                         bListNode.AddRange(attributes[0]);
                      else bListNode.Add(attributes[0]);
                      return bListNode;
                 
                 case 233: // blockStatements : blockStatements blockStatement 
                      if(attributes[1] is ListNode)
-                        ((ListNode)attributes[0]).AddRange((ListNode)attributes[1]);
+                        ((ListNode)attributes[0]).AddRange(attributes[1]);
                      else ((ListNode)attributes[0]).Add(attributes[1]);
                      return attributes[0];
 
@@ -1820,7 +1820,7 @@ namespace MiniCSharpInterpreter {
                     // A for initializer may be a single node or a list, and it is always
                     // normalized into a new list.
                     if(attributes[0] is ListNode)
-                        listNode.AddRange((ListNode)attributes[0]);
+                        listNode.AddRange(attributes[0]);
                     else listNode.Add(attributes[0]);
                     return listNode; 
                 
@@ -1849,7 +1849,7 @@ namespace MiniCSharpInterpreter {
                 case 270: // statementExpressionList : statementExpression 
                     // Each statement expression is wrapped as an expression statement, so the
                     // update list holds statements rather than bare expressions.
-                    return new ListNode((ProgramNode)new ExpressionStatementNode((ExpressionNode)attributes[0]));
+                    return new ListNode(new ExpressionStatementNode((ExpressionNode)attributes[0]));
                 
                 case 271: // statementExpressionList : statementExpressionList ',' statementExpression 
                     ((ListNode)attributes[0]).Add(new ExpressionStatementNode((ExpressionNode)attributes[2]));

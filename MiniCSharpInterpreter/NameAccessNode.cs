@@ -206,7 +206,7 @@ namespace MiniCSharpInterpreter
 
                         // For an instance expression, members are looked up on the declaration of
                         // its static type.
-                        instance = (TypeDeclarationNode)this.instanceOrType.Type.TypeDeclaration;
+                        instance = this.instanceOrType.Type.TypeDeclaration;
                         this.declaration = instance.MemberLookup(this.name, containingMember.TypeDeclaration);
 
                         if (this.declaration != null)
@@ -451,7 +451,7 @@ namespace MiniCSharpInterpreter
                                                 || prop.OtherModifiers.Contains(TypeMemberModifier.Abstract)) && !(instanceOrType is BaseAccessExpressionNode))
                                             {
                                                 instructions.Add(InstructionCode.CallVirtual,
-                                                    (FunctionMemberNode)prop.GetAccessor);
+                                                    prop.GetAccessor);
                                             }
                                             else
                                             {
@@ -613,7 +613,7 @@ namespace MiniCSharpInterpreter
                                 || prop.OtherModifiers.Contains(TypeMemberModifier.Abstract)) && !(instanceOrType is BaseAccessExpressionNode))
                             {
                                 instructions.Add(InstructionCode.CallVirtual,
-                                    (FunctionMemberNode)prop.SetAccessor);
+                                    prop.SetAccessor);
                             }
                             else
                             {

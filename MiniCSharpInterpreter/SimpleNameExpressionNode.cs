@@ -68,7 +68,7 @@ namespace MiniCSharpInterpreter
 				// The found member is inserted into the local table, so later lookups of the same
 				// name in this scope resolve to it directly.
 				if (containingDeclarationSpace != null)
-					containingDeclarationSpace.Insert((INamedDeclaration)declaration);
+					containingDeclarationSpace.Insert(declaration);
 
 				TypeMemberDeclarationNode memberDec = (TypeMemberDeclarationNode)declaration;
 				// An instance member used from an instance constructor, method or accessor gets an

@@ -169,7 +169,7 @@ namespace MiniCSharpInterpreter
         {
             // Walks up the base chain from the direct base. The walk stops when a type is its own
             // base, and returns false on coming back to this type, so a cycle cannot loop forever.
-            for (TypeDeclarationNode baseTypeNode = BaseType?.TypeDeclaration; baseTypeNode != null; baseTypeNode = (baseTypeNode.BaseType != null && (TypeDeclarationNode)baseTypeNode.BaseType.TypeDeclaration != baseTypeNode) ? (TypeDeclarationNode)baseTypeNode.BaseType.TypeDeclaration : null)
+            for (TypeDeclarationNode baseTypeNode = BaseType?.TypeDeclaration; baseTypeNode != null; baseTypeNode = (baseTypeNode.BaseType != null && baseTypeNode.BaseType.TypeDeclaration != baseTypeNode) ? baseTypeNode.BaseType.TypeDeclaration : null)
             {
                 if (baseTypeNode == type)
                     return true;
@@ -185,9 +185,9 @@ namespace MiniCSharpInterpreter
             var baseType = this;
             if (baseType == type)
                 return true;
-            baseType = (TypeDeclarationNode)((baseType.BaseType != null) ? baseType.BaseType.TypeDeclaration : null);
+            baseType = (baseType.BaseType != null) ? baseType.BaseType.TypeDeclaration : null;
 
-            for (var baseTypeNode = baseType; baseTypeNode != null; baseTypeNode = (baseTypeNode.BaseType != null && (TypeDeclarationNode)baseTypeNode.BaseType.TypeDeclaration != baseTypeNode) ? (TypeDeclarationNode)baseTypeNode.BaseType.TypeDeclaration : null)
+            for (var baseTypeNode = baseType; baseTypeNode != null; baseTypeNode = (baseTypeNode.BaseType != null && baseTypeNode.BaseType.TypeDeclaration != baseTypeNode) ? baseTypeNode.BaseType.TypeDeclaration : null)
             {
                 if (baseTypeNode == type)
                     return true;
