@@ -36,8 +36,7 @@ namespace MiniCSharpInterpreter
 		/// </summary>
 		public TypeDeclarationNode GetType(string name)
 		{
-			object type = hashTable[name];
-			return (TypeDeclarationNode)type;
+			return (TypeDeclarationNode)hashTable[name];
 		}
 
 		public void Clear()
