@@ -126,7 +126,7 @@ namespace MiniCSharpInterpreter
         /// Only sets libraryFile when a name is given, otherwise the previous or default file name
         /// stays. Throws InvalidOperationException while any instance is running.
         /// </summary>
-        public bool Compile(List<CodeFile> codeFiles, bool specialNode, string libraryFile)
+        public bool Compile(List<CodeFile> codeFiles, bool specialMode, string libraryFile)
         {
             if (libraryFile != null)
             {
@@ -136,7 +136,7 @@ namespace MiniCSharpInterpreter
             if (runningCompiler == null)
             {
                 runningCompiler = this;
-                this.specialMode = specialNode;
+                this.specialMode = specialMode;
             }
             else
             {
@@ -429,9 +429,9 @@ namespace MiniCSharpInterpreter
                 libraryFile = Path.Combine(Path.GetDirectoryName(
                     Assembly.GetExecutingAssembly().Location), this.libraryFile);
 
-                Assembly bla = System.Reflection.Assembly.LoadFile(libraryFile);
+                Assembly libraryAssembly = System.Reflection.Assembly.LoadFile(libraryFile);
 
-                foreach (Type t in bla.GetTypes())
+                foreach (Type t in libraryAssembly.GetTypes())
                 {
                     if (t.IsSubclassOf(typeof(MiniCSharpLibrary)))
                     {
