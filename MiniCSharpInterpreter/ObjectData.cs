@@ -37,9 +37,9 @@ namespace MiniCSharpInterpreter
         /// The type is looked up by name in the current compiler's type table, so a compiler must
         /// be active when objects are created.
         /// </summary>
-        public ReferenceTypeObjectData(string s)
+        public ReferenceTypeObjectData(string typeName)
         {
-            this.type = MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType(s);
+            this.type = MiniCSharpCompiler.CurrentCompiler.TypeTable.GetType(typeName);
         }
         internal TypeDeclarationNode TypeDeclaration
         {
@@ -102,10 +102,10 @@ namespace MiniCSharpInterpreter
     {
         ObjectData[] fields;
         int pointer;
-        public FieldPointerData(ObjectData[] obj, int p)
+        public FieldPointerData(ObjectData[] fields, int p)
         {
             pointer = p;
-            fields = obj;
+            this.fields = fields;
         }
         public int Pointer
         {
@@ -138,11 +138,11 @@ namespace MiniCSharpInterpreter
     [Serializable]
     class ElementPointerData : PointerData
     {
-        ArrayObjectData objectA;
+        ArrayObjectData array;
         int pointer;
         public ElementPointerData(ArrayObjectData obj, int[] indices)
         {
-            objectA = obj;
+            array = obj;
             int rank = obj.Elements.Rank;
             int count = 1;
             // Row-major flattening: for a 3x4 array, indices (2,1) give 1*1 + 2*4 = 9.
@@ -156,7 +156,7 @@ namespace MiniCSharpInterpreter
         public ElementPointerData(ArrayObjectData obj, int p)
         {
             this.pointer = p;
-            this.objectA = obj;
+            this.array = obj;
         }
 
         public int Pointer
@@ -165,7 +165,7 @@ namespace MiniCSharpInterpreter
         }
         public ArrayObjectData Array
         {
-            get { return objectA; }
+            get { return array; }
         }
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace MiniCSharpInterpreter
         /// Only non-array reference classes are allowed; a string gets one field to hold its
         /// content.
         /// </summary>
-        public ClassObjectData(string s):base(s)
+        public ClassObjectData(string typeName):base(typeName)
         {
             if (this.TypeDeclaration.IsArray)
             {
