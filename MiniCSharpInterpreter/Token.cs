@@ -6,14 +6,14 @@ namespace MiniCSharpInterpreter
 		/// <summary>
 		/// The value is null for tokens that carry no value.
 		/// </summary>
-		public Token(int n, string na, object v, Position start, Position end, bool err)
+		public Token(int number, string name, object value, Position start, Position end, bool erroneous)
 		{
-			Number = n;
-			Name = na;
-			Value = v;
+			Number = number;
+			Name = name;
+			Value = value;
 			StartPosition = start;
 			EndPosition = end;
-			Erroneous = err;
+			Erroneous = erroneous;
 		}
 
 		// The token is undefined - this identifies an error token.
