@@ -338,8 +338,8 @@ namespace MiniCSharpInterpreter
 		/// </summary>
 		static void AnalyzeDeclarations(Operator[] operators)
 		{
-			foreach (Operator unOp in operators)
-				unOp.AnalyzeDeclaration();
+			foreach (Operator op in operators)
+				op.AnalyzeDeclaration();
 		}
 
 		static LiteralNode UnaryPlus(LiteralNode p)

@@ -136,10 +136,10 @@ namespace MiniCSharpInterpreter
                         // A Variable-classified operand is taken to be a NameAccessNode here; the
                         // check only applies when it names a field that is read-only in the
                         // containing member.
-                        FieldDeclarationNode declaration1 = ((NameAccessNode)expression).Declaration as FieldDeclarationNode;
-                        if (declaration1 != null && declaration1.IsReadOnlyIn(containingMember))
+                        FieldDeclarationNode fieldDeclaration = ((NameAccessNode)expression).Declaration as FieldDeclarationNode;
+                        if (fieldDeclaration != null && fieldDeclaration.IsReadOnlyIn(containingMember))
                         {
-                            if (declaration1.OtherModifiers.Contains(TypeMemberModifier.Static))
+                            if (fieldDeclaration.OtherModifiers.Contains(TypeMemberModifier.Static))
                             {
                                 AddError(CompilerErrorCode.AStaticReadonlyFieldCannotBeAssignedTo);
                             }
@@ -365,9 +365,9 @@ namespace MiniCSharpInterpreter
 
             // Each candidate's declaration is analyzed first so that its parameter and return
             // types are known to overload resolution.
-            foreach (Operator declaration2 in operators)
+            foreach (Operator op in operators)
             {
-                declaration2.AnalyzeDeclaration();
+                op.AnalyzeDeclaration();
             }
 
             return MiniCSharpSematicRules.OverloadResolution(operators, arguments);

@@ -303,9 +303,9 @@ namespace MiniCSharpInterpreter
       {
         // Every element of the list is assumed to be a type declaration; a null list gives an
         // empty unit.
-        foreach (TypeDeclarationNode id in types)
+        foreach (TypeDeclarationNode type in types)
         {
-          this.types.Add(id);
+          this.types.Add(type);
         }
       }
       fileName = file;

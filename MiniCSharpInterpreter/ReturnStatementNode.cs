@@ -34,9 +34,9 @@ namespace MiniCSharpInterpreter
 					switch (expression.Classification)
 					{
 						case ExpressionClassification.MethodGroup:
-							NameAccessNode nan = (NameAccessNode)expression;
+							NameAccessNode nameAccess = (NameAccessNode)expression;
 							this.AddError(expression.Position,
-								CompilerErrorCode.MethodReferencedWithoutParentheses, nan.Declaration);
+								CompilerErrorCode.MethodReferencedWithoutParentheses, nameAccess.Declaration);
 							break;
 						case ExpressionClassification.Type:
 							this.AddError(expression.Position,

@@ -216,7 +216,7 @@ namespace MiniCSharpInterpreter
             // The switch value is evaluated once and kept in a temporary, which every case
             // comparison reloads.
             Expression.GenerateInstructions(instructions, ExpressionInstructionsType.Basic | ExpressionInstructionsType.LoadValue);
-            InstructionLabel oldBreakTreeValue = instructions.BreakLabel;
+            InstructionLabel oldBreakLabel = instructions.BreakLabel;
             // The enclosing break label is saved and restored at the end, so breaks inside refer
             // to this switch and nested switches do not disturb outer ones.
             instructions.BreakLabel = instructions.CreateLabel();
@@ -291,7 +291,7 @@ namespace MiniCSharpInterpreter
             #endregion
 
             instructions.PlaceLabel(instructions.BreakLabel);
-            instructions.BreakLabel = oldBreakTreeValue;
+            instructions.BreakLabel = oldBreakLabel;
 
         }
 
