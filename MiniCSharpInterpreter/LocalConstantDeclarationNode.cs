@@ -4,10 +4,10 @@ namespace MiniCSharpInterpreter
 {
     class LocalConstantDeclarationNode : LocalDeclarationNode
     {
-        public LocalConstantDeclarationNode(string name, TypeReferenceNode t, VariableInitializerNode val)
-            : base(name, val, DeclarationType.LocalConstant)
+        public LocalConstantDeclarationNode(string name, TypeReferenceNode type, VariableInitializerNode initializer)
+            : base(name, initializer, DeclarationType.LocalConstant)
         {
-            Type = t;
+            Type = type;
         }
 
         public override void AnalyzeExecutableCode(

@@ -490,9 +490,9 @@ namespace MiniCSharpInterpreter {
 
 		public int index;
 
-		public LocalVariableDeclarationNode(string name, TypeReferenceNode t, VariableInitializerNode val)
-			: base(name, val, DeclarationType.LocalVariable) {
-			this.Type = t;
+		public LocalVariableDeclarationNode(string name, TypeReferenceNode type, VariableInitializerNode initializer)
+			: base(name, initializer, DeclarationType.LocalVariable) {
+			this.Type = type;
 		}
 
 		public int Index {
