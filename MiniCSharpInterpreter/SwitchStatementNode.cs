@@ -85,7 +85,7 @@ namespace MiniCSharpInterpreter
                 List<LiteralNode> odredjenaVrednost = new List<LiteralNode>();
                 foreach (SwitchSectionNode section in switchSections)
                 {
-                    bool odredjenaExpresija = false;
+                    bool labelErroneous = false;
 
                     #region Check section expressions
 
@@ -109,7 +109,7 @@ namespace MiniCSharpInterpreter
                             if (sectionExpression.Erroneous)
                             {
                                 erroneous = true;
-                                odredjenaExpresija = true;
+                                labelErroneous = true;
                                 continue;
                             }
 
@@ -118,25 +118,25 @@ namespace MiniCSharpInterpreter
                                 case ExpressionClassification.MethodGroup:
                                     NameAccessNode methodGroup = (NameAccessNode)sectionExpression;
                                     AddError(sectionExpression.Position, CompilerErrorCode.AValueOfAnIntegralTypeOrStringExpected, methodGroup.Declaration);
-                                    odredjenaExpresija = true;
+                                    labelErroneous = true;
                                     break;
 
                                 case ExpressionClassification.Type:
                                     AddError(sectionExpression.Position, CompilerErrorCode.NameDenotesSomethingWhereSomethingElseWasExpected, 
                                         ((SimpleNameExpressionNode)sectionExpression).Name, "class", "variable");
-                                    odredjenaExpresija = true;
+                                    labelErroneous = true;
                                     break;
 
                                 default:
                                     if (Conversions.CanImplicitlyConvert(sectionExpression, expression.Type.TypeDeclaration) == ConversionType.NotPossible)
                                     {
                                         AddError(CompilerErrorCode.CannotImplicitlyConvertTypes, sectionExpression.Type, expression.Type);
-                                        odredjenaExpresija = true;
+                                        labelErroneous = true;
                                     }
                                     else if (sectionExpression.ConstantValue == null)
                                     {
                                         AddError(CompilerErrorCode.AConstantValueIsExpected);
-                                        odredjenaExpresija = true;
+                                        labelErroneous = true;
                                     }
                                     else
                                     {
@@ -164,7 +164,7 @@ namespace MiniCSharpInterpreter
 
                     // Statements of a section are analyzed only when none of its labels had an
                     // error.
-                    if (!odredjenaExpresija)
+                    if (!labelErroneous)
                     {
                         for (int i = 0; i < initialDefiniteAssignmentStates.Count; i++)
                         {
